@@ -1,0 +1,35 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LanmeRex.Helpers
+{
+    internal class RevitModelWriter
+    {
+        /// <summary>
+        /// Replaces the whole current selection with this single element.
+        /// </summary>
+        internal static void SelectElement(RevitModelData revitModelData, ElementId elementId)
+        {
+            revitModelData.UiDocument.Selection.SetElementIds(new List<ElementId> { elementId });
+        }
+
+        internal static void SelectElements(RevitModelData revitModelData, ICollection<ElementId> elementIds)
+        {
+            // SetElementIds replaces the selection rather than adding to it.
+            revitModelData.UiDocument.Selection.SetElementIds(elementIds);
+        }
+
+        internal static void SelectElements(RevitModelData revitModelData, ICollection<int> elementIds)
+        {
+            // Integer ids are wrapped as ElementId before being handed to the selection.
+            var realtIds = elementIds.Select(x => new ElementId(x)).ToList();
+            revitModelData.UiDocument.Selection.SetElementIds(realtIds);
+        }
+
+        internal static void DeselectElements(RevitModelData revitModelData, ICollection<ElementId> elementIds)
+        {
+            revitModelData.UiDocument.Selection.SetElementIds(elementIds);
+        }
+    }
+}

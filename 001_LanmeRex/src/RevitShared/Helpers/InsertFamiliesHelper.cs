@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using LanmeRex;
+using LanmeRex.Handlers;
+using LanmeRex.Helpers;
+using LanmeRex.Interfaces;
+using Enumerable = System.Linq.Enumerable;
+
+namespace RevitShared.Helpers
+{
+    /// <summary>
+    /// Brings the add-in's roof types and drainage families into the active document. The changes
+    /// themselves run later, inside the external event.
+    /// </summary>
+    internal static class InsertFamiliesHelper
+    {
+        /// <summary>
+        /// Works out what is missing, then hands the work to the handler. The summary dialog is
+        /// built in the callback that runs after the handler has finished.
+        /// </summary>
+        internal static void LoadFamiliesAndTypes(IValidationFactory validationFactory)
+        {
+            SGLoadFamiliesHandler m_handler;
+
+            var document = validationFactory.RevitModelData.UiApplication.ActiveUIDocument.Document;
+
+            // The document must be saved because it is reopened by its path after the template has
+            // been activated.
+            if (string.IsNullOrEmpty(document.PathName))
+            {
+                MessageHelper.ShowInformation("It is not possible to get the document path for the current document.\nDocument must be saved before running this function.");
+                return;
+            }
+
+            var familiesNames = new List<string>();
+            // Only roof element types are checked here, and a type counts as present only when its
+            // name matches exactly.
+            var allElements = (new FilteredElementCollector(document)).OfCategory(BuiltInCategory.OST_Roofs)
+                .WhereElementIsElementType().ToElements();
+            if (!Enumerable.Any(Enumerable.Where(allElements, r => r.Name == "QUATEREX_DorraVel_Materials_Family")))
+                familiesNames.Add("QUATEREX_DorraVel_Materials_Family");
+            if (!Enumerable.Any(Enumerable.Where(allElements,
+                r => r.Name == "QUATEREX_DorraVel_Warm_Roof_Steel")))
+                familiesNames.Add("QUATEREX_DorraVel_Warm_Roof_Steel");
+            if (!Enumerable.Any(Enumerable.Where(allElements,
+                r => r.Name == "QUATEREX_DorraVel_Warm_Roof_Concrete")))
+                familiesNames.Add("QUATEREX_DorraVel_Warm_Roof_Concrete");
+
+
+            UIDocument templateDocument = null;
+            var types = new List<ElementId>();
+
+            // The template is opened only when at least one roof type is missing. Otherwise
+            // templateDocument stays null and the handler copies nothing from it.
+            if (familiesNames.Count != 0)
+            {
+                templateDocument = validationFactory.RevitModelData.UiApplication
+                    .OpenAndActivateDocument(GetTemplateProjectPath());
+                // The collector sees only elements in the template's active view. Each missing
+                // name must match a roof there, or First throws.
+                FilteredElementCollector collector =
+                    new FilteredElementCollector(templateDocument.Document, templateDocument.ActiveView.Id);
+                // These are roof instances, not types. LoadFamilies copies the instances and keeps
+                // the type each one uses.
+                var roofTypes = collector.OfClass(typeof(RoofBase)).ToElements();
+                foreach (var familyName in familiesNames)
+                    types.Add(Enumerable.First(Enumerable.Where(roofTypes, r => r.Name == familyName)).Id);
+
+                // Switches back to the saved document so that the checks below and the handler act
+                // on it, not on the template.
+                validationFactory.RevitModelData.UiApplication.OpenAndActivateDocument(document.PathName);
+            }
+            var missingElements = new List<string>();
+
+            // Collector filters apply in place, so the unassigned OfClass/OfCategory call still
+            // narrows this collector.
+            var drainageSymbols = new FilteredElementCollector(validationFactory.RevitModelData.UiApplication.ActiveUIDocument.Document);
+            drainageSymbols.OfClass(typeof(FamilySymbol))
+                .OfCategory(BuiltInCategory.OST_GenericModel);
+            // Family symbol names are compared case-insensitively, unlike the roof type names
+            // above.
+            var familySymbol = drainageSymbols.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.DrainPositionFamilyName, StringComparison.OrdinalIgnoreCase)) as FamilySymbol;
+            if (familySymbol == null)
+                missingElements.Add(QuaterexConstants.DrainPositionFamilyName);
+            var slopeVolume = drainageSymbols.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.SlopeVolumeFamilyName, StringComparison.OrdinalIgnoreCase)) as FamilySymbol;
+            if (slopeVolume == null)
+                missingElements.Add(QuaterexConstants.SlopeVolumeFamilyName);
+            var wedgeVolume = drainageSymbols.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.WedgeVolumeFamilyName, StringComparison.OrdinalIgnoreCase)) as FamilySymbol;
+            if (wedgeVolume == null)
+                missingElements.Add(QuaterexConstants.WedgeVolumeFamilyName);
+
+            m_handler = new SGLoadFamiliesHandler(templateDocument, types, missingElements);
+            QuaterexFlatRoofExternalApp.SGExternalEventHandler.ExecuteAction = m_handler;
+            // Runs after the handler has placed instances. It closes the template without saving
+            // and reports what was added.
+            m_handler.ExecuteActionAfterPlacingInstances = () =>
+            {
+                //Close template document
+                foreach (Document doc in validationFactory.RevitModelData.UiApplication.Application.Documents)
+                {
+                    // Any open document whose path contains the template file name is closed.
+                    if (doc.PathName.Contains("QUATEREX_Warm_Roof_Template_2017"))
+                    {
+                        doc.Close(false);
+                    }
+                }
+
+                List<string> families = new List<string>();
+                List<string> roofTypesList = new List<string>();
+                StringBuilder message = new StringBuilder();
+                // Every added id that is not a Family is reported as a roof type.
+                foreach (var elementId in m_handler.AddedFamiliesAndTypesIds)
+                {
+                    var reloadedElement = validationFactory.RevitModelData.UiApplication.ActiveUIDocument.Document.GetElement(elementId);
+                    if (reloadedElement is Family)
+                        families.Add(reloadedElement.Name);
+                    else
+                        roofTypesList.Add(reloadedElement.Name);
+                }
+
+                if (families.Count > 0)
+                {
+                    message.AppendLine();
+                    message.AppendLine($"{families.Count} families loaded in the project:");
+                    message.AppendLine();
+                    foreach (var family in families)
+                    {
+                        message.AppendLine(family);
+                    }
+                    message.AppendLine();
+                    message.AppendLine();
+                }
+                if (roofTypesList.Count > 0)
+                {
+                    message.AppendLine($"{roofTypesList.Count} roof types loaded into the project:");
+                    message.AppendLine();
+
+                    foreach (var roofType in roofTypesList)
+                    {
+                        message.AppendLine(roofType);
+                    }
+                    message.AppendLine();
+                }
+
+                if (roofTypesList.Count == 0 && families.Count == 0)
+                    message.AppendLine("All required families and roof types already exist into the project.");
+
+                MessageHelper.ShowInformation(message.ToString());
+            };
+
+            // Raise only queues the request; the handler runs when Revit next services external
+            // events.
+            QuaterexFlatRoofExternalApp.ExternalEvent.Raise();
+            RaiseExtenralEventASAP.RaiseExternalEvent(validationFactory.RevitModelData.UiApplication);
+        }
+
+        /// <summary>
+        /// The template file is expected in the same folder as the add-in assembly.
+        /// </summary>
+        internal static string GetTemplateProjectPath()
+        {
+            var assemblyPath =
+                System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+
+            var templatePath = System.IO.Path.Combine(assemblyPath, "QUATEREX_Warm_Roof_Template_2017.rvt");
+            return templatePath;
+        }
+
+        internal static string GetFilePath(string fileName)
+        {
+            var assemblyPath =
+                System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+
+            var templatePath = System.IO.Path.Combine(assemblyPath, fileName);
+            return templatePath;
+        }
+
+        /// <summary>
+        /// Loads a family file from the assembly folder. The caller must already have a transaction
+        /// open.
+        /// </summary>
+        internal static ElementId LoadSGFamily(Document document, string fileName)
+        {
+            var templatePath = GetFilePath(fileName);
+            Family family = null;
+            if (System.IO.File.Exists(templatePath))
+            {
+                document.LoadFamily(templatePath, out family);
+            }
+
+            return family.Id;
+        }
+
+        /// <summary>
+        /// Copies the template roofs, keeps their type ids and deletes the copied instances, so
+        /// only the types remain. The returned list holds those type ids followed by the ids of the
+        /// loaded families.
+        /// </summary>
+        internal static List<ElementId> LoadFamilies(UIApplication uiApp, UIDocument templateDocument, List<ElementId> types, List<string> familyNames)
+        {
+            var types2 = new List<ElementId>();
+
+            ICollection<ElementId> copiedIds = new List<ElementId>();
+
+            var activeDoc = uiApp.ActiveUIDocument;
+            using (Transaction t = new Transaction(activeDoc.Document))
+            {
+                t.Start("Insert SG Families");
+
+                if (templateDocument != null)
+                {
+                    CopyPasteOptions options = new CopyPasteOptions();
+                    // Copying the instances brings their types along with them; a null transform
+                    // keeps their positions.
+                    copiedIds = ElementTransformUtils.CopyElements(templateDocument.Document, types, activeDoc.Document,
+                        null, options);
+
+
+                    foreach (var id in copiedIds)
+                    {
+                        var roof = uiApp.ActiveUIDocument.Document.GetElement(id);
+                        types2.Add(roof.GetTypeId());
+                    }
+                    // The instances are deleted in the same transaction, and their types stay in
+                    // the document.
+                    uiApp.ActiveUIDocument.Document.Delete(copiedIds);
+                }
+
+
+
+
+                // Each name is a file name without its extension; ".rfa" is appended here.
+                foreach (var familyName in familyNames)
+                {
+                    types2.Add(LoadSGFamily(uiApp.ActiveUIDocument.Document, familyName + ".rfa"));
+                }
+
+                t.Commit();
+            }
+
+            return types2;
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using LanmeRex.API.Responses;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace LanmeRex.UI.UserControls
+{
+    /// <summary>
+    /// Interaction logic for DrainageAreaCheckUC.xaml
+    /// </summary>
+    public partial class DrainageAreaCheckUC : UserControl
+    {
+        /// <summary>
+        /// Tracks only the box edited last: typing in pmax after clearing pmin gives true.
+        /// </summary>
+        public bool InputedValuesAreValid { get; private set; }        
+        /// <summary>
+        /// An empty box falls back to 50. The text is parsed with en-US (dot as decimal) and
+        /// formatted back in the current culture, so 2.5 may come out as "2,5".
+        /// </summary>
+        public string PMinString
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(pmin.Text))
+                    return double.Parse(pmin.Text, engCulture).ToString();
+                else
+                    return "50";
+            }
+        }
+        /// <summary>
+        /// An empty box falls back to 150; parsing and formatting follow the same rule as
+        /// PMinString.
+        /// </summary>
+        public string PMaxString
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(pmax.Text))
+                    return double.Parse(pmax.Text, engCulture).ToString();
+                else
+                    return "150";
+            }
+        }
+        /// <summary>
+        /// Typed text containing anything other than digits and dots is swallowed by
+        /// NumberValidationTextBox.
+        /// </summary>
+        private Regex regex = new Regex("[^0-9.]+");
+        private CultureInfo engCulture = new CultureInfo("en-US");
+        public DrainageAreaCheckUC()
+        {
+            InitializeComponent();            
+        }
+
+        private void Pmax_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            InputedValuesAreValid = pmax.Text.Length == 0 ? false : true;
+        }
+        private void Pmin_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            InputedValuesAreValid = pmin.Text.Length == 0 ? false : true;
+        }
+        /// <summary>
+        /// Both boxes must hold numbers; empty text makes double.Parse throw FormatException.
+        /// </summary>
+        public DrainageAreaData GetMinAndMaxPvalue()
+        {
+            return new DrainageAreaData { PMax = double.Parse(pmax.Text, engCulture), PMin = double.Parse(pmin.Text, engCulture) };
+        }
+        private void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
+        {
+            e.Handled = regex.IsMatch(e.Text);
+        }
+    }
+    public class DrainageAreaData
+    {
+        public double PMax { get; set; }
+        public double PMin { get; set; }
+    }
+}
