@@ -2,7 +2,7 @@ using Autodesk.Revit.UI;
 using LanmeRex.Helpers;
 using LanmeRex.Interfaces;
 using LanmeRex.UI.Dialogs;
-using QuaterexFlatRoofExternalApp;
+using static LanmeRex.QuaterexFlatRoofExternalApp;
 
 namespace LanmeRex.Handlers
 {

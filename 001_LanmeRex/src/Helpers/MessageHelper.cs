@@ -1,6 +1,5 @@
 using LanmeRex.UI.Dialogs;
-using LanmeRex.UI.Forms;
-using QuaterexFlatRoofExternalApp;
+using static LanmeRex.QuaterexFlatRoofExternalApp;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LanmeRex.Handlers;
 using LanmeRex.Interfaces;
 using LanmeRex.UI.ViewModels;
-using QuaterexFlatRoofExternalApp;
+using static LanmeRex.QuaterexFlatRoofExternalApp;
 using System.Collections.ObjectModel;
 using System.Windows;
 
@@ -87,7 +87,7 @@ namespace LanmeRex.Helpers
             var sgPlaceFamilyHandler = new SGPlaceFamilyEventHandler(_roofFace);
 
             // The handler must be assigned and its callback attached before the event is raised.
-            SGExternalEventHandler.ExecuteAction = sgPlaceFamilyHandler;
+            QuaterexFlatRoofExternalApp.SGExternalEventHandler.ExecuteAction = sgPlaceFamilyHandler;
             // Runs after the instances are placed, and reports errors only when at least one pin
             // was created.
             sgPlaceFamilyHandler.ExecuteActionAfterPlacingInstances += () =>

@@ -1,3 +1,4 @@
+using LanmeRex.API.Responses;
 using System.Dynamic;
 
 namespace LanmeRex.API.RequestBodies
@@ -12,6 +13,21 @@ namespace LanmeRex.API.RequestBodies
         public string issueDate { get; set; }
         public Coordinates coordinates { get; set; }
         public string description { get; set; }
+
+        /// <summary>
+        /// Copies the fields of the chosen or newly filled project.
+        /// </summary>
+        public CreateProjectRequestBody(ProjectResponse projectResponse)
+        {
+            name = projectResponse.name;
+            buildingName = projectResponse.buildingName;
+            client = projectResponse.client;
+            author = projectResponse.author;
+            size = projectResponse.size;
+            issueDate = projectResponse.issueDate;
+            coordinates = projectResponse.coordinates;
+            description = projectResponse.description;
+        }
 
         /// <summary>
         /// Returns the JSON body for project creation. Name, building name, author and coordinates

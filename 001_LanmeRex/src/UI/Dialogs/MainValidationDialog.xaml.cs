@@ -21,7 +21,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
-using LanmeRex.Resources;
 using System.Windows.Controls;
 
 namespace LanmeRex.UI.Dialogs
