@@ -86,14 +86,14 @@ namespace LanmeRex
             }
             else //Use functionalities
             {
-                if (uiApp.ActiveUIDocument.Document.ActiveView.ViewType != Autodesk.Revit.DB.ViewType.FloorPlan)
+                if (uiApp.ActiveUIDocument.Document.ActiveView.ViewType != Autodesk.Revit.DB.ViewType.ThreeD)
                 {
                     MainValidationForm.EnableControls(false); // This is to avoid Data Validation on non valid views
                 }
                 else
                 {
-                    // Controls stay disabled while the dialog owns child windows, even in a floor
-                    // plan.
+                    // Controls stay disabled while the dialog owns child windows, even in a 3D
+                    // view.
                     if (MainValidationForm.OwnedWindows.Count == 0)
                     {
                         MainValidationForm.EnableControls(true);

@@ -274,15 +274,15 @@ namespace LanmeRex.Helpers
         }
 
         /// <summary>
-        /// Drain markers are matched by exact element name within the active view. The same literal
-        /// appears in IsDrainageFamilyPlacedInModel, so keep both in step.
+        /// Drain markers are matched by exact element name within the active view. The same name
+        /// is read in IsDrainageFamilyPlacedInModel.
         /// </summary>
         internal static List<Element> GetAllDrainageFamilyInstances(RevitModelData revitModelData)
         {
             var response = new FilteredElementCollector(revitModelData.RvtDocument, revitModelData.RvtDocument.ActiveView.Id)
                 .OfCategory(BuiltInCategory.OST_GenericModel)
                 .WhereElementIsNotElementType()
-                .Where(x => x.Name == "QUATEREX_Saint-Ralvebex_Drain-Position")
+                .Where(x => x.Name == QuaterexConstants.DrainagePointFamilyName)
                 .ToList();
             return response;
         }
@@ -309,7 +309,7 @@ namespace LanmeRex.Helpers
             var drainageFamilyInstances = new FilteredElementCollector(revitModelData.RvtDocument, revitModelData.RvtDocument.ActiveView.Id)
                     .OfCategory(BuiltInCategory.OST_GenericModel)
                     .WhereElementIsNotElementType()
-                    .Where(x => x.Name == "QUATEREX_Saint-Ralvebex_Drain-Position");
+                    .Where(x => x.Name == QuaterexConstants.DrainagePointFamilyName);
             return drainageFamilyInstances.Any();
         }
 
