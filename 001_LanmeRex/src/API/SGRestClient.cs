@@ -32,12 +32,13 @@ namespace LanmeRex.API
             tokenIsValid = value;
         }
         /// <summary>
-        /// Builds both clients once and starts with no session.
+        /// Builds both clients once, at the service addresses in settings, and starts with no
+        /// session.
         /// </summary>
         static SGRestClient()
         {
-            restClient = new RestClient("https://app.example/api");
-            restOktaClient = new RestClient("https://identity.example/api");
+            restClient = new RestClient(Properties.Settings.Default.AppApiAddress);
+            restOktaClient = new RestClient(Properties.Settings.Default.IdentityApiAddress);
             instance = new SGRestClient();
 
             token = null;

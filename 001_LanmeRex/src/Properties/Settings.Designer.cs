@@ -92,5 +92,29 @@ namespace LanmeRex.Properties {
                 this["SelectedRoofs"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://app.example/api")]
+        public string AppApiAddress {
+            get {
+                return ((string)(this["AppApiAddress"]));
+            }
+            set {
+                this["AppApiAddress"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://identity.example/api")]
+        public string IdentityApiAddress {
+            get {
+                return ((string)(this["IdentityApiAddress"]));
+            }
+            set {
+                this["IdentityApiAddress"] = value;
+            }
+        }
     }
 }
