@@ -2,6 +2,7 @@
 // holds only what the LanmeRex add-in calls, doing plain in-memory work (see README).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Media;
 using Autodesk.Revit.UI.Events;
 
@@ -30,9 +31,12 @@ namespace Autodesk.Revit.UI
             return panel;
         }
 
-        public List<RibbonPanel> GetRibbonPanels(string tabName)
+        /// <summary>
+        /// Every panel on every tab, in the order they were made.
+        /// </summary>
+        public List<RibbonPanel> GetRibbonPanels()
         {
-            return tabs[tabName];
+            return tabs.Values.SelectMany(panels => panels).ToList();
         }
     }
 
