@@ -23,7 +23,7 @@ namespace Autodesk.Revit.DB
         }
 
         public ElementId Id { get; }
-        public Document Document { get; }
+        internal Document Document { get; }
         internal ElementId TypeId { get; }
         internal BuiltInCategory? Category { get; }
         public IList<Parameter> Parameters { get; } = new List<Parameter>();

@@ -319,13 +319,10 @@ namespace Autodesk.Revit.DB
     {
         private readonly Reference reference;
 
-        internal ReferenceWithContext(Reference reference, double proximity)
+        internal ReferenceWithContext(Reference reference)
         {
             this.reference = reference;
-            Proximity = proximity;
         }
-
-        public double Proximity { get; }
 
         public Reference GetReference() => reference;
     }
@@ -354,7 +351,7 @@ namespace Autodesk.Revit.DB
                 .Select(face => new { face, distance = face.Intersect(origin, direction) })
                 .Where(hit => hit.distance != null)
                 .OrderBy(hit => hit.distance)
-                .Select(hit => new ReferenceWithContext(hit.face.Reference, hit.distance.Value))
+                .Select(hit => new ReferenceWithContext(hit.face.Reference))
                 .ToList();
         }
     }

@@ -13,8 +13,7 @@ namespace Autodesk.Revit.UI
     public enum Result
     {
         Succeeded,
-        Failed,
-        Cancelled
+        Failed
     }
 
     public interface IExternalApplication

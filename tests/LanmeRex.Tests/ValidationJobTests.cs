@@ -90,6 +90,7 @@ namespace LanmeRex.Tests
             ElementId Material(string name, double conductivity, bool hasAsset)
             {
                 var material = new Material(document, name);
+                // Revit holds conductivity per foot: W/mK divided by 0.3048.
                 if (hasAsset)
                     material.ThermalAssetId = new PropertySetElement(document, new ThermalAsset(name, conductivity / 0.3048)).Id;
                 return material.Id;
@@ -116,6 +117,7 @@ namespace LanmeRex.Tests
 
             Assert.Equal(196, thickness, 6);
             Assert.Equal(230, UValidationPredefinedValues.GetStandardizedThickness(Math.Round(thickness)));
+            Assert.Equal(500, UValidationPredefinedValues.GetStandardizedThickness(500));
         }
 
         [Fact]
