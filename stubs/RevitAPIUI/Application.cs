@@ -66,14 +66,27 @@ namespace Autodesk.Revit.UI
         }
 
         /// <summary>
-        /// Activates the open document with that path, or opens the file as a new blank document.
+        /// Activates the open document with that path, or opens the file as a new document: each
+        /// non-empty line of its text names a roof type, and one flat roof of that type stands in
+        /// the new document's 3D view.
         /// </summary>
         public UIDocument OpenAndActivateDocument(string fileName)
         {
             var document = Application.OpenDocuments.FirstOrDefault(d => d.PathName == fileName);
             if (document == null && !File.Exists(fileName))
                 throw new FileNotFoundException("The model file does not exist.", fileName);
-            return Open(document ?? new Document(fileName));
+            if (document == null)
+            {
+                document = new Document(fileName);
+                foreach (var name in File.ReadAllLines(fileName).Select(l => l.Trim()).Where(l => l.Length > 0))
+                {
+                    var layers = new List<CompoundStructureLayer> { new CompoundStructureLayer(0.5, MaterialFunctionAssignment.Structure, ElementId.InvalidElementId) };
+                    var type = new RoofType(document, name, new CompoundStructure(layers), 5.0);
+                    var face = new PlanarFace(new[] { new XYZ(0, 0, 10), new XYZ(10, 0, 10), new XYZ(10, 10, 10), new XYZ(0, 10, 10) });
+                    new RoofBase(document, type, ElementId.InvalidElementId, new List<Face> { face });
+                }
+            }
+            return Open(document);
         }
     }
 
