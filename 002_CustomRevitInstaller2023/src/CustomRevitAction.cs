@@ -56,18 +56,20 @@ namespace CustomRevitInstaller2023
                         allUsersFolder = product.AllUsersAddInFolder;
                 }
 
-                // If no installed product matches the version, allUsersFolder stays empty and the
-                // manifest path becomes "\" plus the file name, a root-relative path on the
-                // current drive.
+                // Without an installed product of the version there is no add-in folder to write
+                // to.
+                if (string.IsNullOrEmpty(allUsersFolder))
+                    throw new InstallException(string.Format("{0} is not installed.", revitVersion));
                 fi = new FileInfo(allUsersFolder + "\\" + manifestName);
                 revitAddInManifest.SaveAs(fi.FullName);
             }
             catch (Exception ex)
             {
-                // Exceptions are caught and only shown, so the install still reports success even
-                // when the manifest was not written.
+                // The error is shown, then thrown on so that the setup fails instead of reporting
+                // success without a manifest.
                 System.Windows.Forms.MessageBox.Show(string.Format(
                     "Error performing installer tasks: {0}", ex.Message));
+                throw;
             }
         }
 
@@ -98,10 +100,11 @@ namespace CustomRevitInstaller2023
             }
             catch (Exception ex)
             {
-                // Because this catch swallows the error, base.Uninstall is skipped whenever the
-                // lookup or delete throws.
+                // The error is shown, then thrown on so that the setup does not report success
+                // with the manifest left and base.Uninstall skipped.
                 MessageBox.Show(string.Format(
                     "Error performing uninstaller task: {0}", ex.Message));
+                throw;
             }
         }
 
