@@ -84,6 +84,11 @@ namespace LanmeRex
             {
                 uiApp.Idling -= Uiapp_Idling;
             }
+            // With no project open there is no document to validate, so the dialog is closed.
+            else if (uiApp.ActiveUIDocument == null)
+            {
+                MainValidationForm.Close();
+            }
             else //Use functionalities
             {
                 if (uiApp.ActiveUIDocument.Document.ActiveView.ViewType != Autodesk.Revit.DB.ViewType.ThreeD)

@@ -123,12 +123,15 @@ namespace Autodesk.Revit.DB
 
         /// <summary>
         /// Places an instance of the symbol at the location, hosted by the element that owns the
-        /// face.
+        /// face. The reference direction gives the instance its orientation, so it must not be
+        /// zero.
         /// </summary>
         public FamilyInstance NewFamilyInstance(Reference reference, XYZ location, XYZ referenceDirection, FamilySymbol symbol)
         {
             if (!symbol.IsActive)
                 throw new InvalidOperationException("The family symbol is not active.");
+            if (referenceDirection.IsZeroLength())
+                throw new ArgumentException("The reference direction is zero.", nameof(referenceDirection));
             return new FamilyInstance(document, symbol, location, document.GetElement(reference));
         }
     }

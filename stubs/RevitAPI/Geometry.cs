@@ -12,6 +12,7 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class XYZ
     {
+        public static readonly XYZ BasisX = new XYZ(1, 0, 0);
         public static readonly XYZ BasisZ = new XYZ(0, 0, 1);
 
         public XYZ(double x, double y, double z)
@@ -34,6 +35,8 @@ namespace Autodesk.Revit.DB
         internal double DotProduct(XYZ other) => X * other.X + Y * other.Y + Z * other.Z;
 
         internal double GetLength() => Math.Sqrt(DotProduct(this));
+
+        public bool IsZeroLength() => GetLength() < 1e-9;
 
         internal XYZ Normalize() => Multiply(1 / GetLength());
 

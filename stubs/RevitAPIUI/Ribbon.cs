@@ -88,6 +88,7 @@ namespace Autodesk.Revit.UI
         }
 
         public string LongDescription { get; set; }
+        public string ToolTip { get; set; }
         public ImageSource Image { get; set; }
         public ImageSource LargeImage { get; set; }
 

@@ -33,6 +33,9 @@ namespace LanmeRex.Tests
             Assert.All(handler.AddedFamiliesAndTypesIds.Skip(3), id => Assert.IsType<Family>(document.GetElement(id)));
             var symbols = new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).OfCategory(BuiltInCategory.OST_GenericModel);
             Assert.Equal(names, symbols.Select(s => s.Name));
+
+            // A second load of families that are already there adds nothing.
+            Assert.Empty(InsertFamiliesHelper.LoadFamilies(application, null, new List<ElementId>(), names));
         }
     }
 }

@@ -24,11 +24,12 @@ namespace LanmeRex.Tests
         }
 
         /// <summary>
-        /// A square roof of the given size whose corner is at (x, 0, z), falling 2.5% towards x.
+        /// A square roof of the given size whose corner is at (x, 0, z), falling 2.5% (or the slope
+        /// given) towards x.
         /// </summary>
-        internal static RoofBase SlopedRoof(Document document, RoofType type, ElementId levelId, double x, double size, double z = 10)
+        internal static RoofBase SlopedRoof(Document document, RoofType type, ElementId levelId, double x, double size, double z = 10, double slope = 0.025)
         {
-            var fall = size * 0.025;
+            var fall = size * slope;
             var face = new PlanarFace(new[]
             {
                 new XYZ(x, 0, z), new XYZ(x + size, 0, z + fall), new XYZ(x + size, size, z + fall), new XYZ(x, size, z)

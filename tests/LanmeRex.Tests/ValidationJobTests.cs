@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -21,7 +22,8 @@ namespace LanmeRex.Tests
             var document = new Document("/models/slope.rvt");
             var type = Model.RoofType(document);
             var first = Model.SlopedRoof(document, type, ElementId.InvalidElementId, 0, 20);
-            var second = Model.SlopedRoof(document, type, ElementId.InvalidElementId, 30, 20);
+            // A level face, which fails the check, gets its pin like a sloped one.
+            var second = Model.SlopedRoof(document, type, ElementId.InvalidElementId, 30, 20, slope: 0);
             var app = new UIApplication(document);
             var data = Model.Open(document);
             var failing = new List<RoofFace>
@@ -44,6 +46,27 @@ namespace LanmeRex.Tests
             Assert.Equal(2, placed.Count);
             Assert.All(placed, pin => Assert.Equal("pin", pin.Name));
             Assert.Equal(pins.SelectMany(p => p.PinIds), handler.PinElementIds.SelectMany(p => p.PinIds));
+        }
+
+        [Fact]
+        public void SlopeCheckPlacesNoPinWithoutThePinFamily()
+        {
+            var document = new Document("/models/nopin.rvt");
+            var roof = Model.SlopedRoof(document, Model.RoofType(document), ElementId.InvalidElementId, 0, 20, slope: 0);
+            var handler = new SGPlaceFamilyEventHandler(new List<RoofFace> { new RoofFace { RoofId = roof.Id.IntegerValue, Faces = RevitModelReader.GetAllTopFacesFromRoof(Model.Open(document), roof) } });
+            var pinFile = PlaceFamilyHelper.GetFamilyPath();
+            File.Move(pinFile, pinFile + ".away");
+            try
+            {
+                handler.Execute(new UIApplication(document));
+            }
+            finally
+            {
+                File.Move(pinFile + ".away", pinFile);
+            }
+
+            Assert.Empty(handler.PinElementIds);
+            Assert.Empty(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)));
         }
 
         /// <summary>
@@ -85,7 +108,7 @@ namespace LanmeRex.Tests
             Assert.Equal(4, roofInfo.RoofTopFaces.Intersect(facesUnderVertex).Count());
         }
 
-        private static RoofBase InsulatedRoof(Document document, double insulationConductivity, bool insulationHasAsset, int variableLayerIndex)
+        private static RoofBase InsulatedRoof(Document document, double insulationConductivity, bool insulationHasAsset, int variableLayerIndex, bool concreteHasAsset = true)
         {
             ElementId Material(string name, double conductivity, bool hasAsset)
             {
@@ -99,7 +122,7 @@ namespace LanmeRex.Tests
             {
                 new CompoundStructureLayer(0, MaterialFunctionAssignment.Membrane, ElementId.InvalidElementId),
                 new CompoundStructureLayer(0.1 / 0.3048, MaterialFunctionAssignment.Insulation, Material("EPS", insulationConductivity, insulationHasAsset)),
-                new CompoundStructureLayer(0.2 / 0.3048, MaterialFunctionAssignment.Structure, Material("Concrete", 2.0, true))
+                new CompoundStructureLayer(0.2 / 0.3048, MaterialFunctionAssignment.Structure, Material("Concrete", 2.0, concreteHasAsset))
             };
             var type = new RoofType(document, "Insulated", new CompoundStructure(layers, variableLayerIndex), 2.6);
             return Model.SlopedRoof(document, type, ElementId.InvalidElementId, 0, 20);
@@ -118,6 +141,8 @@ namespace LanmeRex.Tests
             Assert.Equal(196, thickness, 6);
             Assert.Equal(230, UValidationPredefinedValues.GetStandardizedThickness(Math.Round(thickness)));
             Assert.Equal(500, UValidationPredefinedValues.GetStandardizedThickness(500));
+            // Concrete of unknown conductivity adds nothing, so all 5 is left to the insulation.
+            Assert.Equal(200, RevitModelReader.GetMinimalVariableLayerHeight(Model.Open(document), InsulatedRoof(document, 0.04, true, 1, concreteHasAsset: false), 5.0), 6);
         }
 
         [Fact]
@@ -141,14 +166,32 @@ namespace LanmeRex.Tests
             var hidden = Model.SlopedRoof(document, type, level.Id, 60, 20);
             document.ActiveView.IsolateElementsTemporary(new[] { selected.Id, other.Id });
             document.ActiveView.ConvertTemporaryHideIsolateToPermanent();
+            // An in-place roof is a family instance in the roof category.
+            var familyFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".rfa");
+            File.WriteAllText(familyFile, "OST_Roofs");
+            FamilyInstance inPlaceRoof;
+            using (var transaction = new Transaction(document))
+            {
+                transaction.Start();
+                document.LoadFamily(familyFile, out var family);
+                var symbol = (FamilySymbol)document.GetElement(family.GetFamilySymbolIds().First());
+                symbol.Activate();
+                inPlaceRoof = document.Create.NewFamilyInstance(HostObjectUtils.GetTopFaces(other)[0], new XYZ(35, 5, 10), XYZ.BasisZ, symbol);
+                transaction.Commit();
+            }
+            File.Delete(familyFile);
             var data = Model.Open(document);
-            data.UiDocument.Selection.SetElementIds(new[] { selected.Id, level.Id });
+            data.UiDocument.Selection.SetElementIds(new[] { selected.Id, level.Id, inPlaceRoof.Id });
 
             var roofs = RevitModelReader.GetRoofsForUI(data);
 
             Assert.Equal(new[] { selected.Id.IntegerValue, other.Id.IntegerValue }, roofs.Select(r => r.RoofId));
             Assert.All(roofs, r => Assert.Equal(("Warm roof", "Roof level", "Warm roof"), (r.RoofName, r.LevelName, r.TypeName)));
             Assert.Equal(new[] { true, false }, roofs.Select(r => r.RoofPreselectedInRevit));
+            Assert.Equal(new[] { selected.Id.IntegerValue }, RevitModelReader.GetSelectedRoofsForUI(data).Select(r => r.RoofId));
+
+            RevitModelWriter.DeselectElements(data, new[] { inPlaceRoof.Id });
+            Assert.Equal(new[] { selected.Id, level.Id }, data.UiDocument.Selection.GetElementIds());
         }
     }
 }

@@ -103,7 +103,10 @@ namespace LanmeRex.Helpers
                 tg.Start("SG-ExportView");
                 foreach (var roofViewModel in roofViewModels)
                 {
-                    elementIds.Add(ExportRoofView(revitModelData, roofViewModel));
+                    // A roof whose view could not be made gives null and is left out.
+                    var viewId = ExportRoofView(revitModelData, roofViewModel);
+                    if (viewId != null)
+                        elementIds.Add(viewId);
                 }
 
                 var name = "SG";

@@ -16,11 +16,12 @@ namespace LanmeRex.Helpers
             Family family = LoadPinFamily(document);
             FilteredElementCollector collector = new FilteredElementCollector(document).OfClass(typeof(Family));
 
-            // Only pipe accessory families are searched. First throws when none is named exactly
-            // "pin", and nothing in this method catches that.
+            // Only pipe accessory families are searched. When none is named exactly "pin", the
+            // symbol stays null and the load below is tried.
             IEnumerable<Family> families = collector.Cast<Family>().Where(f => f.FamilyCategoryId == new ElementId(BuiltInCategory.OST_PipeAccessory));
-            Family pinFam = families.First(x => x.Name.Equals(@"pin"));
-            familySymbol = document.GetElement(pinFam.GetFamilySymbolIds().First()) as FamilySymbol;
+            Family pinFam = families.FirstOrDefault(x => x.Name.Equals(@"pin"));
+            if (pinFam != null)
+                familySymbol = document.GetElement(pinFam.GetFamilySymbolIds().First()) as FamilySymbol;
 
             if (familySymbol == null)
             {
@@ -89,8 +90,10 @@ namespace LanmeRex.Helpers
                                 XYZ location = newFace.Evaluate((UV)projectCentroid);
                                 XYZ normal = newFace.ComputeNormal(projectCentroid);
                                 // The reference direction is horizontal and perpendicular to the
-                                // face normal.
+                                // face normal. A level face has a vertical normal, so X is taken.
                                 XYZ perp = normal.CrossProduct(XYZ.BasisZ);
+                                if (perp.IsZeroLength())
+                                    perp = XYZ.BasisX;
                                 // A pin within 0.1 internal units (feet) of the location is reused
                                 // instead of a second one being placed.
                                 FamilyInstance result = instances.FirstOrDefault(x => (x.Location as LocationPoint).Point.IsAlmostEqualTo(location, 0.1));

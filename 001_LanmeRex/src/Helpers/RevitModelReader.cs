@@ -36,10 +36,13 @@ namespace LanmeRex.Helpers
             })
             .ToList();
 
-            // Each selected roof id is looked up among the roofs collected from the active view.
+            // Each selected roof id is looked up among the roofs collected from the active view. A
+            // selected roof that collector leaves out, such as an in-place roof, is not flagged.
             preselectedRoofsId.ForEach(x =>
             {
-                roofModels.Find(r => r.RoofId == x).RoofPreselectedInRevit = true;
+                var roofModel = roofModels.Find(r => r.RoofId == x);
+                if (roofModel != null)
+                    roofModel.RoofPreselectedInRevit = true;
             });
 
             return roofModels;
@@ -54,6 +57,7 @@ namespace LanmeRex.Helpers
                 var roofs = new FilteredElementCollector(revitModelData.RvtDocument, revitModelData.UiDocument.Selection.GetElementIds())
                     .WhereElementIsNotElementType()
                     .OfCategory(BuiltInCategory.OST_Roofs)
+                    .OfClass(typeof(RoofBase))
                     .Cast<RoofBase>()
                     .ToList();
                 return roofs.Select(x => new RoofViewModel
@@ -176,8 +180,8 @@ namespace LanmeRex.Helpers
 
         /// <summary>
         /// Gives the variable-layer thickness needed to reach rMin, after subtracting the
-        /// resistance of every other layer. Returns NegativeInfinity when the type has no variable
-        /// layer or that layer's conductivity is unknown.
+        /// resistance of every other layer of known conductivity. Returns NegativeInfinity when the
+        /// type has no variable layer or that layer's conductivity is unknown.
         /// </summary>
         internal static double GetMinimalVariableLayerHeight(RevitModelData revitModelData, RoofBase roof, double rMin)
         {
@@ -198,13 +202,14 @@ namespace LanmeRex.Helpers
                     if (layer.LayerId != varLayer.LayerId)
                     {
                         var lambdaInternalLayer = GetLambdaOfLayer(revitModelData, layer);
-                        // A layer's resistance is its width divided by its conductivity, both in
-                        // metres.
-                        sumR += (Units.CovertFromAPI(QuaterexUnits.Meters, layer.Width)) / (Units.CovertFromAPI(QuaterexUnits.Meters, lambdaInternalLayer));
+                        // A layer of unknown conductivity adds nothing to the resistance sum.
                         if (lambdaInternalLayer == -1.0)
                         {
                             continue;
                         }
+                        // A layer's resistance is its width divided by its conductivity, both in
+                        // metres.
+                        sumR += (Units.CovertFromAPI(QuaterexUnits.Meters, layer.Width)) / (Units.CovertFromAPI(QuaterexUnits.Meters, lambdaInternalLayer));
                     }
                 }
 

@@ -29,7 +29,8 @@ namespace LanmeRex.Helpers
 
         internal static void DeselectElements(RevitModelData revitModelData, ICollection<ElementId> elementIds)
         {
-            revitModelData.UiDocument.Selection.SetElementIds(elementIds);
+            // Only these elements leave the selection; the rest stay selected.
+            revitModelData.UiDocument.Selection.SetElementIds(revitModelData.UiDocument.Selection.GetElementIds().Except(elementIds).ToList());
         }
     }
 }

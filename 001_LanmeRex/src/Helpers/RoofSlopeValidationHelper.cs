@@ -117,8 +117,6 @@ namespace LanmeRex.Helpers
 
         private ValidationStatus ValidateRoofHelperV3(int roofId, ref RoofFace roofFace)
         {
-            double slope = 0.0;
-
             var revitRoof = RevitModelReader.GetRoof(revitModelData, roofId);
             var faces = RevitModelReader.GetAllTopFacesFromRoof(revitModelData, revitRoof);
 
@@ -126,6 +124,8 @@ namespace LanmeRex.Helpers
 
             foreach (var face in faces)
             {
+                // A face that is neither planar nor ruled keeps slope 0 and fails.
+                double slope = 0.0;
                 var planarFace = face as PlanarFace;
 
                 if (planarFace == null)

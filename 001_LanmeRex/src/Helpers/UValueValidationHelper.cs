@@ -87,13 +87,13 @@ namespace LanmeRex.Helpers
             List<Tuple<double, double>> listHeights = new List<Tuple<double, double>>();
             List<Tuple<Face, double>> minAndMaxHeightAndAreas = new List<Tuple<Face, double>>();
             double sumOfAreasM = 0;
-            // These start far outside any model elevation, so the first tessellated point replaces
-            // them.
-            XYZ minPoint = new XYZ(0, 0, 100000000000);
-            XYZ maxPoint = new XYZ(0, 0, -100000000000);
 
             foreach (Face face in planarFaces)
             {
+                // These start far outside any model elevation for each face, so the face's first
+                // tessellated point replaces them.
+                XYZ minPoint = new XYZ(0, 0, 100000000000);
+                XYZ maxPoint = new XYZ(0, 0, -100000000000);
                 var edgeLoops = face.EdgeLoops;
                 foreach (EdgeArray edgeArray in edgeLoops)
                 {

@@ -98,6 +98,11 @@ namespace LanmeRex.RevitAppMenu
                 pullDownButtonData.LongDescription = commandInfo.LongDescription;
             }
 
+            if (!string.IsNullOrEmpty(commandInfo.ToolTip))
+            {
+                pullDownButtonData.ToolTip = commandInfo.ToolTip;
+            }
+
             return pullDownButtonData;
         }
 
@@ -124,6 +129,11 @@ namespace LanmeRex.RevitAppMenu
                 pushButtonData.LongDescription = commandInfo.LongDescription;
             }
 
+            if (!string.IsNullOrEmpty(commandInfo.ToolTip))
+            {
+                pushButtonData.ToolTip = commandInfo.ToolTip;
+            }
+
             return pushButtonData;
         }
 
@@ -144,6 +154,8 @@ namespace LanmeRex.RevitAppMenu
                         var bitmap = new BitmapImage();
                         bitmap.BeginInit();
                         bitmap.StreamSource = stream;
+                        // The image is decoded at EndInit, before the stream is disposed.
+                        bitmap.CacheOption = BitmapCacheOption.OnLoad;
                         bitmap.EndInit();
 
                         return bitmap;

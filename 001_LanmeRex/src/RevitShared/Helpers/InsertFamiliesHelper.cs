@@ -181,7 +181,7 @@ namespace RevitShared.Helpers
 
         /// <summary>
         /// Loads a family file from the assembly folder. The caller must already have a transaction
-        /// open.
+        /// open. Gives InvalidElementId when the file is missing or the family is already loaded.
         /// </summary>
         internal static ElementId LoadSGFamily(Document document, string fileName)
         {
@@ -192,7 +192,7 @@ namespace RevitShared.Helpers
                 document.LoadFamily(templatePath, out family);
             }
 
-            return family.Id;
+            return family?.Id ?? ElementId.InvalidElementId;
         }
 
         /// <summary>
@@ -233,10 +233,13 @@ namespace RevitShared.Helpers
 
 
 
-                // Each name is a file name without its extension; ".rfa" is appended here.
+                // Each name is a file name without its extension; ".rfa" is appended here. Only
+                // families that were loaded are listed.
                 foreach (var familyName in familyNames)
                 {
-                    types2.Add(LoadSGFamily(uiApp.ActiveUIDocument.Document, familyName + ".rfa"));
+                    var familyId = LoadSGFamily(uiApp.ActiveUIDocument.Document, familyName + ".rfa");
+                    if (familyId != ElementId.InvalidElementId)
+                        types2.Add(familyId);
                 }
 
                 t.Commit();

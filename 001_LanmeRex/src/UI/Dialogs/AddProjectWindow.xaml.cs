@@ -182,7 +182,8 @@ namespace LanmeRex.UI.Dialogs
         }
         private void AddProjectsToComobox(RestSharp.IRestResponse<GetProjectsResponse> response)
         {
-            projectResponses = response.Data.result;
+            // A failed fetch has no data, and leaves only the create entry.
+            projectResponses = response.Data?.result;
             if (projectResponses != null)
             {
                 foreach (var proj in projectResponses)
@@ -237,8 +238,12 @@ namespace LanmeRex.UI.Dialogs
                 MessageHelper.ShowInformation("Author name must be shorter than 256 characters!");
                 return false;
             }
-            // A blank size returns true early, so the description check below runs only when a
-            // size is given.
+            if (txtDescription.Text.Length < 1)
+            {
+                MessageHelper.ShowInformation("Description must be at least one character long!");
+                return false;
+            }
+            // The size is optional: a blank size returns true without the checks below.
             if (string.IsNullOrEmpty(txtSize.Text) || string.IsNullOrWhiteSpace(txtSize.Text))
                 return true;
             // Size parses in the current culture and must be at least 3.
@@ -250,11 +255,6 @@ namespace LanmeRex.UI.Dialogs
             if(double.TryParse(txtSize.Text, out double s) && s < 3)
             {
                 MessageHelper.ShowInformation("Size must be positive number greater than or equal to three!");
-                return false;
-            }
-            if (txtDescription.Text.Length < 1)
-            {
-                MessageHelper.ShowInformation("Description must be at least one character long!");
                 return false;
             }
             return true;

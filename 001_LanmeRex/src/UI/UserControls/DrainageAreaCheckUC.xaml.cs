@@ -13,33 +13,34 @@ namespace LanmeRex.UI.UserControls
     public partial class DrainageAreaCheckUC : UserControl
     {
         /// <summary>
-        /// Tracks only the box edited last: typing in pmax after clearing pmin gives true.
+        /// True only when both boxes hold numbers, whichever box was edited last.
         /// </summary>
         public bool InputedValuesAreValid { get; private set; }        
         /// <summary>
-        /// An empty box falls back to 50. The text is parsed with en-US (dot as decimal) and
-        /// formatted back in the current culture, so 2.5 may come out as "2,5".
+        /// An empty box, or one that holds no number, falls back to 50. The text is parsed with
+        /// en-US (dot as decimal) and formatted back in the current culture, so 2.5 may come out
+        /// as "2,5".
         /// </summary>
         public string PMinString
         {
             get
             {
-                if (!string.IsNullOrEmpty(pmin.Text))
-                    return double.Parse(pmin.Text, engCulture).ToString();
+                if (double.TryParse(pmin.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out double value))
+                    return value.ToString();
                 else
                     return "50";
             }
         }
         /// <summary>
-        /// An empty box falls back to 150; parsing and formatting follow the same rule as
-        /// PMinString.
+        /// An empty box, or one that holds no number, falls back to 150; parsing and formatting
+        /// follow the same rule as PMinString.
         /// </summary>
         public string PMaxString
         {
             get
             {
-                if (!string.IsNullOrEmpty(pmax.Text))
-                    return double.Parse(pmax.Text, engCulture).ToString();
+                if (double.TryParse(pmax.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out double value))
+                    return value.ToString();
                 else
                     return "150";
             }
@@ -57,11 +58,13 @@ namespace LanmeRex.UI.UserControls
 
         private void Pmax_TextChanged(object sender, TextChangedEventArgs e)
         {
-            InputedValuesAreValid = pmax.Text.Length == 0 ? false : true;
+            InputedValuesAreValid = double.TryParse(pmin.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _)
+                && double.TryParse(pmax.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _);
         }
         private void Pmin_TextChanged(object sender, TextChangedEventArgs e)
         {
-            InputedValuesAreValid = pmin.Text.Length == 0 ? false : true;
+            InputedValuesAreValid = double.TryParse(pmin.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _)
+                && double.TryParse(pmax.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _);
         }
         /// <summary>
         /// Both boxes must hold numbers; empty text makes double.Parse throw FormatException.
