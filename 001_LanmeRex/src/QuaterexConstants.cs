@@ -17,7 +17,7 @@ namespace LanmeRex
         internal const string SlopeVolumeFamilyName = "QUATEREX_DorraVel_Slope-Volume";
         internal const string WedgeVolumeFamilyName = "QUATEREX_DorraVel_Wedge-Volume";
         /// <summary>
-        /// Must match the template file name that the helper opens and later closes by path.
+        /// The template file name that the helper opens and later closes by path.
         /// </summary>
         internal const string TemplateDocument = "QUATEREX_Warm_Roof_Template_2017";
         internal const string MaterialsFamily = "QUATEREX_DorraVel_Materials_Family";

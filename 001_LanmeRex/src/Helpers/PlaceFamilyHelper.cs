@@ -19,7 +19,7 @@ namespace LanmeRex.Helpers
             // Only pipe accessory families are searched. When none is named exactly "pin", the
             // symbol stays null and the load below is tried.
             IEnumerable<Family> families = collector.Cast<Family>().Where(f => f.FamilyCategoryId == new ElementId(BuiltInCategory.OST_PipeAccessory));
-            Family pinFam = families.FirstOrDefault(x => x.Name.Equals(@"pin"));
+            Family pinFam = families.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.ErrorPinFamilyName));
             if (pinFam != null)
                 familySymbol = document.GetElement(pinFam.GetFamilySymbolIds().First()) as FamilySymbol;
 
@@ -166,7 +166,7 @@ namespace LanmeRex.Helpers
         {
             var assemblyPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // The family file is expected next to the add-in assembly.
-            return Path.Combine(assemblyPath, "pin.rfa");
+            return Path.Combine(assemblyPath, QuaterexConstants.ErrorPinFamilyName + ".rfa");
         }
     }
 }

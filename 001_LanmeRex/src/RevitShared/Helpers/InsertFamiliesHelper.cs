@@ -41,14 +41,14 @@ namespace RevitShared.Helpers
             // name matches exactly.
             var allElements = (new FilteredElementCollector(document)).OfCategory(BuiltInCategory.OST_Roofs)
                 .WhereElementIsElementType().ToElements();
-            if (!Enumerable.Any(Enumerable.Where(allElements, r => r.Name == "QUATEREX_DorraVel_Materials_Family")))
-                familiesNames.Add("QUATEREX_DorraVel_Materials_Family");
+            if (!Enumerable.Any(Enumerable.Where(allElements, r => r.Name == QuaterexConstants.MaterialsFamily)))
+                familiesNames.Add(QuaterexConstants.MaterialsFamily);
             if (!Enumerable.Any(Enumerable.Where(allElements,
-                r => r.Name == "QUATEREX_DorraVel_Warm_Roof_Steel")))
-                familiesNames.Add("QUATEREX_DorraVel_Warm_Roof_Steel");
+                r => r.Name == QuaterexConstants.WarmRoofSteel)))
+                familiesNames.Add(QuaterexConstants.WarmRoofSteel);
             if (!Enumerable.Any(Enumerable.Where(allElements,
-                r => r.Name == "QUATEREX_DorraVel_Warm_Roof_Concrete")))
-                familiesNames.Add("QUATEREX_DorraVel_Warm_Roof_Concrete");
+                r => r.Name == QuaterexConstants.WarmRoofConcrete)))
+                familiesNames.Add(QuaterexConstants.WarmRoofConcrete);
 
 
             UIDocument templateDocument = null;
@@ -103,7 +103,7 @@ namespace RevitShared.Helpers
                 foreach (Document doc in validationFactory.RevitModelData.UiApplication.Application.Documents)
                 {
                     // Any open document whose path contains the template file name is closed.
-                    if (doc.PathName.Contains("QUATEREX_Warm_Roof_Template_2017"))
+                    if (doc.PathName.Contains(QuaterexConstants.TemplateDocument))
                     {
                         doc.Close(false);
                     }
@@ -166,7 +166,7 @@ namespace RevitShared.Helpers
             var assemblyPath =
                 System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
-            var templatePath = System.IO.Path.Combine(assemblyPath, "QUATEREX_Warm_Roof_Template_2017.rvt");
+            var templatePath = System.IO.Path.Combine(assemblyPath, QuaterexConstants.TemplateDocument + ".rvt");
             return templatePath;
         }
 

@@ -68,7 +68,7 @@ namespace LanmeRex.UI.Dialogs
 
         private void lblForgotPassword_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            Process.Start("https://login.example/signin/forgot-password");
+            Process.Start(QuaterexConstants.ForgotPsswordLinkAdress);
         }
 
         /// <summary>

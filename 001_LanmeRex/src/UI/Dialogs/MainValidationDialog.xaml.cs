@@ -488,7 +488,7 @@ namespace LanmeRex.UI.Dialogs
 
         private void ProfilePageButton_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start("http://app-roofdesigner.example/user-dashboard");
+            Process.Start(QuaterexConstants.ProfilePageLinkAddres);
         }
 
         private void AddFamiliesButton_Click(object sender, RoutedEventArgs e)
