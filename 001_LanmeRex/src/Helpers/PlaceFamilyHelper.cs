@@ -86,8 +86,8 @@ namespace LanmeRex.Helpers
                                 BoundingBoxUV bb = newFace.GetBoundingBox();
                                 // This is the midpoint of the face's UV box, not its area
                                 // centroid. For example, Min (0,0) and Max (4,2) give (2,1).
-                                UV projectCentroid = ((bb.Max + bb.Min) / 2);
-                                XYZ location = newFace.Evaluate((UV)projectCentroid);
+                                UV projectCentroid = (bb.Max + bb.Min) / 2;
+                                XYZ location = newFace.Evaluate(projectCentroid);
                                 XYZ normal = newFace.ComputeNormal(projectCentroid);
                                 // The reference direction is horizontal and perpendicular to the
                                 // face normal. A level face has a vertical normal, so X is taken.

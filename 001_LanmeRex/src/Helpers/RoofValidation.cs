@@ -65,7 +65,7 @@ namespace LanmeRex.Helpers
 
         public DrainageCheckValidationHelper(RevitModelData revitModelData)
         {
-            this.revitModelData = revitModelData ?? throw new ArgumentNullException(@"revitModelData");
+            this.revitModelData = revitModelData ?? throw new ArgumentNullException(nameof(revitModelData));
         }
         #endregion
 
@@ -80,7 +80,7 @@ namespace LanmeRex.Helpers
 
         public ValidationStatus ValidateRoof(RoofViewModel roofViewModel, object payload = null)
         {
-            return ValidateRoof(roofViewModel.RoofId, (DrainageAreaData)payload);
+            return ValidateRoof(roofViewModel.RoofId, payload);
         }
 
         public void ValidateRoofs(ObservableCollection<RoofViewModel> roofList, bool validateOnlyChecked = true, object payload = null)
@@ -92,14 +92,14 @@ namespace LanmeRex.Helpers
                 foreach (RoofViewModel _roof in roofList)
                 {
                     if (_roof.Checked)
-                        _roof.DrainAreaValid = ValidateRoof(_roof, (DrainageAreaData)payload);
+                        _roof.DrainAreaValid = ValidateRoof(_roof, payload);
                 }
             }
             else
             {
                 foreach (RoofViewModel _roof in roofList)
                 {
-                    _roof.DrainAreaValid = ValidateRoof(_roof, (DrainageAreaData)payload);
+                    _roof.DrainAreaValid = ValidateRoof(_roof, payload);
                 }
             }
             // Errors are shown once, after all roofs, so messages from every roof appear together.
@@ -123,7 +123,7 @@ namespace LanmeRex.Helpers
             }
 
             var roofBase = RevitModelReader.GetRoof(revitModelData, roofId);
-            List<FamilyInstance> allDrainFamilyInstances = RevitModelReader.GetAllDrainageFamilyInstances(revitModelData).Cast<FamilyInstance>().ToList<FamilyInstance>();
+            List<FamilyInstance> allDrainFamilyInstances = RevitModelReader.GetAllDrainageFamilyInstances(revitModelData).Cast<FamilyInstance>().ToList();
             Dictionary<ElementId, List<Face>> drainagesAndFaces = new Dictionary<ElementId, List<Face>>();
 
             var roofInfo = new RoofInfo(roofBase, revitModelData);
@@ -134,7 +134,7 @@ namespace LanmeRex.Helpers
             }
 
             // Only drains hosted by this roof are counted.
-            var drainFamilyInstancesOnSelectedRoof = allDrainFamilyInstances.Where(x => x.Host.Id == roofBase.Id).ToList<FamilyInstance>();
+            var drainFamilyInstancesOnSelectedRoof = allDrainFamilyInstances.Where(x => x.Host.Id == roofBase.Id).ToList();
 
             if (drainFamilyInstancesOnSelectedRoof == null || drainFamilyInstancesOnSelectedRoof.Count == 0)
             {
@@ -152,7 +152,7 @@ namespace LanmeRex.Helpers
 
                 var allFacesClosestToDrainPoint = RevitModelReader.GetAllTopFacesIntersectingWithPoint(revitModelData, roofInfo.Roof, closestPoint);
 
-                var facesList = roofInfo.RoofTopFaces.Intersect(allFacesClosestToDrainPoint).ToList<Face>();
+                var facesList = roofInfo.RoofTopFaces.Intersect(allFacesClosestToDrainPoint).ToList();
 
                 if (facesList.Count == 0)
                 {

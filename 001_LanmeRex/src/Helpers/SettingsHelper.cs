@@ -63,7 +63,7 @@ namespace LanmeRex.Helpers
             Properties.Settings.Default.SelectedRoofs = new System.Collections.Specialized.StringCollection();
             Properties.Settings.Default.SelectedRoofs.AddRange(userSettings.SelectedRoofs
                 .Select(x => x.ToString())
-                .ToArray<string>());
+                .ToArray());
             Properties.Settings.Default.Save();
         }
 

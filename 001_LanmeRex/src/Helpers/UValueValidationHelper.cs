@@ -56,14 +56,14 @@ namespace LanmeRex.Helpers
                 foreach (var roof in roofList)
                 {
                     if (roof.Checked)
-                        roof.UValueValid = ValidateRoof(roof, (object)uData);
+                        roof.UValueValid = ValidateRoof(roof, uData);
                 }
             }
             else
             {
                 foreach (var roof in roofList)
                 {
-                    roof.UValueValid = ValidateRoof(roof, (object)uData);
+                    roof.UValueValid = ValidateRoof(roof, uData);
                 }
             }
 
@@ -154,7 +154,7 @@ namespace LanmeRex.Helpers
                         // koef holds the full average after the last face.
                         totalRtwd = rtwdArea * Units.CovertFromAPI(QuaterexUnits.SquareMeters, faceWithAreaAndHeight.Item1.Area);
                         totKoef += totalRtwd;
-                        koef = (double)totKoef / sumOfAreasM;
+                        koef = totKoef / sumOfAreasM;
                     }
                     // A higher resistance gives a lower U. Each step changes requiredU by a
                     // quarter: 0.0001 becomes 0.000125 going up, or 0.000075 going down.

@@ -15,12 +15,12 @@ namespace LanmeRex.Helpers
         /// </summary>
         public static double CovertFromAPI(ForgeTypeId to, double value)
         {
-            return value *= ImperialDutRatio(to);
+            return value * ImperialDutRatio(to);
         }
 
         public static double CovertFromAPI(QuaterexUnits to, double value)
         {
-            return value *= ImperialDutRatio(to);
+            return value * ImperialDutRatio(to);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace LanmeRex.Helpers
         /// </summary>
         public static double CovertToAPI(double value, ForgeTypeId from)
         {
-            return value /= ImperialDutRatio(from);
+            return value / ImperialDutRatio(from);
         }
 
         private static double ImperialDutRatio(ForgeTypeId dut)

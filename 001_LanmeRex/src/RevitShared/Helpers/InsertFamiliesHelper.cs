@@ -8,7 +8,6 @@ using LanmeRex;
 using LanmeRex.Handlers;
 using LanmeRex.Helpers;
 using LanmeRex.Interfaces;
-using Enumerable = System.Linq.Enumerable;
 
 namespace RevitShared.Helpers
 {
@@ -39,15 +38,13 @@ namespace RevitShared.Helpers
             var familiesNames = new List<string>();
             // Only roof element types are checked here, and a type counts as present only when its
             // name matches exactly.
-            var allElements = (new FilteredElementCollector(document)).OfCategory(BuiltInCategory.OST_Roofs)
+            var allElements = new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_Roofs)
                 .WhereElementIsElementType().ToElements();
-            if (!Enumerable.Any(Enumerable.Where(allElements, r => r.Name == QuaterexConstants.MaterialsFamily)))
+            if (!allElements.Any(r => r.Name == QuaterexConstants.MaterialsFamily))
                 familiesNames.Add(QuaterexConstants.MaterialsFamily);
-            if (!Enumerable.Any(Enumerable.Where(allElements,
-                r => r.Name == QuaterexConstants.WarmRoofSteel)))
+            if (!allElements.Any(r => r.Name == QuaterexConstants.WarmRoofSteel))
                 familiesNames.Add(QuaterexConstants.WarmRoofSteel);
-            if (!Enumerable.Any(Enumerable.Where(allElements,
-                r => r.Name == QuaterexConstants.WarmRoofConcrete)))
+            if (!allElements.Any(r => r.Name == QuaterexConstants.WarmRoofConcrete))
                 familiesNames.Add(QuaterexConstants.WarmRoofConcrete);
 
 
@@ -68,7 +65,7 @@ namespace RevitShared.Helpers
                 // the type each one uses.
                 var roofTypes = collector.OfClass(typeof(RoofBase)).ToElements();
                 foreach (var familyName in familiesNames)
-                    types.Add(Enumerable.First(Enumerable.Where(roofTypes, r => r.Name == familyName)).Id);
+                    types.Add(roofTypes.First(r => r.Name == familyName).Id);
 
                 // Switches back to the saved document so that the checks below and the handler act
                 // on it, not on the template.

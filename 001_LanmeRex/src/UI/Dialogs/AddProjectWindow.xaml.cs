@@ -69,7 +69,7 @@ namespace LanmeRex.UI.Dialogs
             if (comboBoxCreateOrSelectProj.SelectedItem is string)
                 ProjectResponse = CreateProjectResponse();
             else
-                ProjectResponse = (comboBoxCreateOrSelectProj.SelectedItem as ProjectResponse);
+                ProjectResponse = comboBoxCreateOrSelectProj.SelectedItem as ProjectResponse;
 
             Close();
         }

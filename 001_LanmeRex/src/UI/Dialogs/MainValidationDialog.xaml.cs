@@ -227,7 +227,7 @@ namespace LanmeRex.UI.Dialogs
             }
             catch (Exception ex)
             {
-                MessageHelper.ShowError(ex.Message.ToString());
+                MessageHelper.ShowError(ex.Message);
             }
         }
 
