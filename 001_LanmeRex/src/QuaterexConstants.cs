@@ -8,9 +8,9 @@ namespace LanmeRex
     {
         internal const string DrainagePointFamilyName = "QUATEREX_DorraVel_Drain-Position";
 
-        internal const string HelpLinkAddres = "www.roofproducts.example";
-        internal const string ProfilePageLinkAddres = "http://app-roofdesigner.example/user-dashboard";
-        internal const string ForgotPsswordLinkAdress = "https://login.example/signin/forgot-password";
+        internal const string HelpLinkAddress = "www.roofproducts.example";
+        internal const string ProfilePageLinkAddress = "http://app-roofdesigner.example/user-dashboard";
+        internal const string ForgotPasswordLinkAddress = "https://login.example/signin/forgot-password";
 
         internal const string ErrorPinFamilyName = "pin";
         internal const string DrainPositionFamilyName = "QUATEREX_DorraVel_Drain-Position";

@@ -84,7 +84,7 @@ namespace LanmeRex.Tests
 
             Assert.False(SignIn("Wrong-Password-1"));
             Assert.True(SGRestClient.Instance.GetTokenIsValid());
-            Assert.True((await SGRestClient.Instance.GetUserPojectsAsync()).IsSuccessful);
+            Assert.True((await SGRestClient.Instance.GetUserProjectsAsync()).IsSuccessful);
         }
 
         [Fact]
@@ -95,7 +95,7 @@ namespace LanmeRex.Tests
 
             Assert.True(SGRestClient.Instance.RefreshToken());
             Assert.True(SGRestClient.Instance.GetTokenIsValid());
-            Assert.True((await SGRestClient.Instance.GetUserPojectsAsync()).IsSuccessful);
+            Assert.True((await SGRestClient.Instance.GetUserProjectsAsync()).IsSuccessful);
         }
 
         [Fact]
@@ -121,7 +121,7 @@ namespace LanmeRex.Tests
             Assert.True(created.IsSuccessful);
             Assert.DoesNotContain("\"client\"", created.Content);
             var projectId = created.Data._id;
-            var listed = (await SGRestClient.Instance.GetUserPojectsAsync()).Data.result.Single(p => p._id == projectId);
+            var listed = (await SGRestClient.Instance.GetUserProjectsAsync()).Data.result.Single(p => p._id == projectId);
             Assert.Equal(("Office block", "North wing", "46.05, 14.51"), (listed.name, listed.buildingName, listed.coordinates.ToString()));
 
             SuccessfulContent(await SGRestClient.Instance.UploadFileToProject(projectId, 1, files[0]));

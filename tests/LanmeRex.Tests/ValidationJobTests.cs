@@ -102,7 +102,7 @@ namespace LanmeRex.Tests
             var drain = (FamilyInstance)Assert.Single(RevitModelReader.GetAllDrainageFamilyInstances(data));
             Assert.Equal(roof.Id, drain.Host.Id);
             var roofInfo = new RoofInfo(roof, data);
-            var vertex = roofInfo.GetClosestVerticeToPoint((drain.Location as LocationPoint).Point).Item1;
+            var vertex = roofInfo.GetClosestVertexToPoint((drain.Location as LocationPoint).Point).Item1;
             Assert.True(vertex.IsAlmostEqualTo(new XYZ(20, 20, 10), 1e-9));
             var facesUnderVertex = RevitModelReader.GetAllTopFacesIntersectingWithPoint(data, roof, vertex);
             Assert.Equal(4, roofInfo.RoofTopFaces.Intersect(facesUnderVertex).Count());

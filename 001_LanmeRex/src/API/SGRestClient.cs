@@ -139,7 +139,7 @@ namespace LanmeRex.API
             return restResponse;
         }
 
-        public async Task<IRestResponse<GetProjectsResponse>> GetUserPojectsAsync()
+        public async Task<IRestResponse<GetProjectsResponse>> GetUserProjectsAsync()
         {            
             RestRequest restRequest = new RestRequest("/revit/projects", Method.GET);
             IRestResponse<GetProjectsResponse> restResponse = null;

@@ -39,12 +39,12 @@ namespace LanmeRex.Helpers
         {
             CustomMessageBox.Show(ExternalApp.MainValidationForm, errorInfo ?? "", MessageTitle, MessageBoxImage.Error);
         }
-        internal static void ShowError(List<Inline> formatedMessages)
+        internal static void ShowError(List<Inline> formattedMessages)
         {
             // The form's controls are disabled before the modal dialog opens. The form's
             // OnClosedCallBack is passed along with the dialog.
             ExternalApp.MainValidationForm.EnableControls(false);
-            CustomMessageBox.ShowModal(ExternalApp.MainValidationForm, formatedMessages, MessageTitle, MessageBoxImage.Error, ExternalApp.MainValidationForm.OnClosedCallBack);
+            CustomMessageBox.ShowModal(ExternalApp.MainValidationForm, formattedMessages, MessageTitle, MessageBoxImage.Error, ExternalApp.MainValidationForm.OnClosedCallBack);
         }
 
         internal static readonly string ApplicationName = "Roof designer";

@@ -126,7 +126,7 @@ namespace LanmeRex.Helpers
         /// <summary>
         /// The value is -1 when the roof type's compound structure has no variable layer.
         /// </summary>
-        internal static int GetVaribleLayerIndex(RoofBase roofBase)
+        internal static int GetVariableLayerIndex(RoofBase roofBase)
         {
             return roofBase.RoofType.GetCompoundStructure().VariableLayerIndex;
         }
@@ -134,11 +134,11 @@ namespace LanmeRex.Helpers
         /// <summary>
         /// Layer width is in Revit internal length units and is converted to millimetres here.
         /// </summary>
-        internal static double GetVaribaleLayerThickness(RoofBase roofBase)
+        internal static double GetVariableLayerThickness(RoofBase roofBase)
         {
-            int varLayerIdx = GetVaribleLayerIndex(roofBase);
+            int varLayerIdx = GetVariableLayerIndex(roofBase);
             var thick = roofBase.RoofType.GetCompoundStructure().GetLayers().ElementAt(varLayerIdx).Width;
-            return Units.CovertFromAPI(QuaterexUnits.Millimeters, thick);
+            return Units.ConvertFromAPI(QuaterexUnits.Millimeters, thick);
         }
 
         internal static IList<CompoundStructureLayer> GetRoofLayers(RoofBase roofBase)
@@ -188,10 +188,10 @@ namespace LanmeRex.Helpers
             double result = 0d;
 
             CompoundStructureLayer varLayer = null;
-            if (GetVaribleLayerIndex(roof) != -1)
+            if (GetVariableLayerIndex(roof) != -1)
             {
                 bool onlyEPSused = false;
-                varLayer = roof.RoofType.GetCompoundStructure().GetLayers().ElementAt(GetVaribleLayerIndex(roof));
+                varLayer = roof.RoofType.GetCompoundStructure().GetLayers().ElementAt(GetVariableLayerIndex(roof));
                 double sumR = 0d;
 
                 foreach (var layer in roof.RoofType.GetCompoundStructure().GetLayers())
@@ -209,12 +209,12 @@ namespace LanmeRex.Helpers
                         }
                         // A layer's resistance is its width divided by its conductivity, both in
                         // metres.
-                        sumR += (Units.CovertFromAPI(QuaterexUnits.Meters, layer.Width)) / (Units.CovertFromAPI(QuaterexUnits.Meters, lambdaInternalLayer));
+                        sumR += (Units.ConvertFromAPI(QuaterexUnits.Meters, layer.Width)) / (Units.ConvertFromAPI(QuaterexUnits.Meters, lambdaInternalLayer));
                     }
                 }
 
                 var lambda = GetLambdaOfLayer(revitModelData, varLayer);
-                var recalculatedR = (Units.CovertFromAPI(QuaterexUnits.Meters, varLayer.Width)) / (Units.CovertFromAPI(QuaterexUnits.Meters, lambda));
+                var recalculatedR = (Units.ConvertFromAPI(QuaterexUnits.Meters, varLayer.Width)) / (Units.ConvertFromAPI(QuaterexUnits.Meters, lambda));
 
                 var FMeasuredThermResistance = GetRoofThermalResistance(roof) - recalculatedR;
                 // This is the resistance still needed from the variable layer. For example, rMin
@@ -226,7 +226,7 @@ namespace LanmeRex.Helpers
                 else if (onlyEPSused)
                     result = double.NegativeInfinity;
                 else
-                    result = MeasuredLambda * Units.CovertFromAPI(QuaterexUnits.Millimeters, lambda);
+                    result = MeasuredLambda * Units.ConvertFromAPI(QuaterexUnits.Millimeters, lambda);
             }
             else
                 result = double.NegativeInfinity;

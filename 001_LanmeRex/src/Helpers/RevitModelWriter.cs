@@ -23,8 +23,8 @@ namespace LanmeRex.Helpers
         internal static void SelectElements(RevitModelData revitModelData, ICollection<int> elementIds)
         {
             // Integer ids are wrapped as ElementId before being handed to the selection.
-            var realtIds = elementIds.Select(x => new ElementId(x)).ToList();
-            revitModelData.UiDocument.Selection.SetElementIds(realtIds);
+            var ids = elementIds.Select(x => new ElementId(x)).ToList();
+            revitModelData.UiDocument.Selection.SetElementIds(ids);
         }
 
         internal static void DeselectElements(RevitModelData revitModelData, ICollection<ElementId> elementIds)

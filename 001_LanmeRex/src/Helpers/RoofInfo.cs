@@ -31,7 +31,7 @@ namespace LanmeRex.Helpers
             Roof = roof;
             RevitModelData = revitModelData;
 
-            Initalize();
+            Initialize();
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace LanmeRex.Helpers
         /// earlier, lower vertex is kept. Aggregate throws on an empty list, so check IsValid
         /// first.
         /// </summary>
-        internal Tuple<XYZ, double> GetClosestVerticeToPoint(XYZ point)
+        internal Tuple<XYZ, double> GetClosestVertexToPoint(XYZ point)
         {
             return OrderedRoofSlabShapeVertices
                 .Select(x=> new Tuple<XYZ,double>(x,x.DistanceTo(point)))
@@ -47,7 +47,7 @@ namespace LanmeRex.Helpers
                 .Aggregate((x,y) => x.Item2 > y.Item2 ? y : x);
         }
 
-        private void Initalize()
+        private void Initialize()
         {
             RoofLevelId = Roof.LevelId;
             RoofTopFaces = RevitModelReader.GetAllTopFacesFromRoof(RevitModelData,Roof);

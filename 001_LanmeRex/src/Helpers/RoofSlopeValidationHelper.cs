@@ -41,7 +41,7 @@ namespace LanmeRex.Helpers
             object payload = null)
         {
             var roofHelper = new RoofFace();
-            var result = ValidateRoofHelperV3(roofId, ref roofHelper);
+            var result = ValidateRoofHelper(roofId, ref roofHelper);
 
             if (result == ValidationStatus.Invalid)
                 _roofFace.Add(roofHelper);
@@ -53,7 +53,7 @@ namespace LanmeRex.Helpers
             object payload = null)
         {
             var roofHelper = new RoofFace();
-            var result = ValidateRoofHelperV3(roofViewModel.RoofId, ref roofHelper);
+            var result = ValidateRoofHelper(roofViewModel.RoofId, ref roofHelper);
 
             if (result == ValidationStatus.Invalid)
                 _roofFace.Add(roofHelper);
@@ -112,10 +112,10 @@ namespace LanmeRex.Helpers
             };
 
             ExternalEvent.Raise();
-            RaiseExtenralEventASAP.RaiseExternalEvent(revitModelData.UiApplication);
+            RaiseExternalEventASAP.RaiseExternalEvent(revitModelData.UiApplication);
         }
 
-        private ValidationStatus ValidateRoofHelperV3(int roofId, ref RoofFace roofFace)
+        private ValidationStatus ValidateRoofHelper(int roofId, ref RoofFace roofFace)
         {
             var revitRoof = RevitModelReader.GetRoof(revitModelData, roofId);
             var faces = RevitModelReader.GetAllTopFacesFromRoof(revitModelData, revitRoof);

@@ -148,7 +148,7 @@ namespace LanmeRex.Helpers
                 var point = (drainFamilyInstance.Location as LocationPoint).Point;
                 // A drain's region is made of the roof top faces that meet at the roof vertex
                 // closest to the drain.
-                var closestPoint = roofInfo.GetClosestVerticeToPoint(point).Item1;
+                var closestPoint = roofInfo.GetClosestVertexToPoint(point).Item1;
 
                 var allFacesClosestToDrainPoint = RevitModelReader.GetAllTopFacesIntersectingWithPoint(revitModelData, roofInfo.Roof, closestPoint);
 

@@ -24,7 +24,7 @@ namespace LanmeRex.Helpers
         /// </summary>
         private const double FIXED_LAMBDA = 0.039;
         private readonly RevitModelData revitModelData;
-        private List<MinHeights> minimalHeihts;
+        private List<MinHeights> minimalHeights;
         private StringBuilder errorMessages;
         internal UValueValidationHelper(RevitModelData revitModelData)
         {
@@ -47,7 +47,7 @@ namespace LanmeRex.Helpers
         }
         public void ValidateRoofs(ObservableCollection<RoofViewModel> roofList, bool validateOnlyChecked = true, object payload = null)
         {
-            minimalHeihts = new List<MinHeights>();
+            minimalHeights = new List<MinHeights>();
             UValueData uData = payload as UValueData;
             errorMessages = new StringBuilder();
            
@@ -69,7 +69,7 @@ namespace LanmeRex.Helpers
 
             // Replaces any earlier MinHeights. All error messages are shown together in one dialog
             // after every roof is processed.
-            uData.MinHeights = minimalHeihts;
+            uData.MinHeights = minimalHeights;
             if (errorMessages.Length > 0)
                 MessageHelper.ShowInformation(errorMessages.ToString());
         }
@@ -109,13 +109,13 @@ namespace LanmeRex.Helpers
                         }
                     }
                 }
-                var minHeight = Units.CovertFromAPI(QuaterexUnits.Meters, minPoint.Z);
-                var maxHeight = Units.CovertFromAPI(QuaterexUnits.Meters, maxPoint.Z);
+                var minHeight = Units.ConvertFromAPI(QuaterexUnits.Meters, minPoint.Z);
+                var maxHeight = Units.ConvertFromAPI(QuaterexUnits.Meters, maxPoint.Z);
                 // Faces of 7 m² or less are left out of both the wedge list and the total area.
-                if (Units.CovertFromAPI(QuaterexUnits.SquareMeters, face.Area) > 7)
+                if (Units.ConvertFromAPI(QuaterexUnits.SquareMeters, face.Area) > 7)
                 {
                     minAndMaxHeightAndAreas.Add(new Tuple<Face, double>(face, maxHeight - minHeight));
-                    sumOfAreasM += Units.CovertFromAPI(QuaterexUnits.SquareMeters, face.Area);
+                    sumOfAreasM += Units.ConvertFromAPI(QuaterexUnits.SquareMeters, face.Area);
                 }
 
             }
@@ -152,7 +152,7 @@ namespace LanmeRex.Helpers
                         var rtwdArea = Math.Log(1 + (resistanceAboveUMin / requiredU)) * (1 / resistanceAboveUMin);
                         // This is the value for this face only. The running total is totKoef, and
                         // koef holds the full average after the last face.
-                        totalRtwd = rtwdArea * Units.CovertFromAPI(QuaterexUnits.SquareMeters, faceWithAreaAndHeight.Item1.Area);
+                        totalRtwd = rtwdArea * Units.ConvertFromAPI(QuaterexUnits.SquareMeters, faceWithAreaAndHeight.Item1.Area);
                         totKoef += totalRtwd;
                         koef = totKoef / sumOfAreasM;
                     }
@@ -188,7 +188,7 @@ namespace LanmeRex.Helpers
                 {
                     status = ValidationStatus.Invalid;
                     valueData.DMin = "-";
-                    minimalHeihts.Add(new MinHeights() { ElementID = roofID, Dmin = "-" });
+                    minimalHeights.Add(new MinHeights() { ElementID = roofID, Dmin = "-" });
                     errorMessages.AppendLine("Calculation for listed roof(s) is not correct.\nPlease check:If roof has variable layer defined\nIf material is assigned to a layer\nIf material has thermal asset defined\nRoof name: " + roofInfo.Roof.Name + "\nRoof ID: " + roofInfo.Roof.Id + " \n");
 
                 }
@@ -200,7 +200,7 @@ namespace LanmeRex.Helpers
                     {
                         status = ValidationStatus.Valid;
                         valueData.DMin = 0 + " mm";
-                        minimalHeihts.Add(new MinHeights() { ElementID = roofID, Dmin =0 + " mm" });
+                        minimalHeights.Add(new MinHeights() { ElementID = roofID, Dmin =0 + " mm" });
 
                     }
                     else
@@ -211,8 +211,8 @@ namespace LanmeRex.Helpers
                         else
                             roundedThickness = found.Replace("_", " ") + " " + Math.Round(minimalVariableLayerHeight) + " mm";
                         valueData.DMin = roundedThickness;
-                        minimalHeihts.Add(new MinHeights() { ElementID = roofID, Dmin = roundedThickness });
-                        var thickness = RevitModelReader.GetVaribaleLayerThickness(roofBase);
+                        minimalHeights.Add(new MinHeights() { ElementID = roofID, Dmin = roundedThickness });
+                        var thickness = RevitModelReader.GetVariableLayerThickness(roofBase);
                         // Passes only when the modelled variable layer is at least the
                         // standardized minimum.
                         status = minimalVariableLayerHeight <= thickness ? ValidationStatus.Valid : ValidationStatus.Invalid;
@@ -245,7 +245,7 @@ namespace LanmeRex.Helpers
                         valueData.DMin = roundedThickness;
                         // MinHeights gets the bare thickness, while DMin may also carry the
                         // product name.
-                        minimalHeihts.Add(new MinHeights() { ElementID = roofID, Dmin = Math.Round(minimalVariableLayerHeight) + " mm" });
+                        minimalHeights.Add(new MinHeights() { ElementID = roofID, Dmin = Math.Round(minimalVariableLayerHeight) + " mm" });
                         status = ValidationStatus.Invalid;
                     
                 }

@@ -13,12 +13,12 @@ namespace LanmeRex.Helpers
         /// <summary>
         /// Multiplies by the factor. For example, 10 ft in millimetres is 10 × 304.8 = 3048.
         /// </summary>
-        public static double CovertFromAPI(ForgeTypeId to, double value)
+        public static double ConvertFromAPI(ForgeTypeId to, double value)
         {
             return value * ImperialDutRatio(to);
         }
 
-        public static double CovertFromAPI(QuaterexUnits to, double value)
+        public static double ConvertFromAPI(QuaterexUnits to, double value)
         {
             return value * ImperialDutRatio(to);
         }
@@ -26,7 +26,7 @@ namespace LanmeRex.Helpers
         /// <summary>
         /// Divides by the factor. For example, 3048 mm gives 10 internal feet.
         /// </summary>
-        public static double CovertToAPI(double value, ForgeTypeId from)
+        public static double ConvertToAPI(double value, ForgeTypeId from)
         {
             return value / ImperialDutRatio(from);
         }

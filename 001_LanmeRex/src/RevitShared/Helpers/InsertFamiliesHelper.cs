@@ -152,7 +152,7 @@ namespace RevitShared.Helpers
             // Raise only queues the request; the handler runs when Revit next services external
             // events.
             QuaterexFlatRoofExternalApp.ExternalEvent.Raise();
-            RaiseExtenralEventASAP.RaiseExternalEvent(validationFactory.RevitModelData.UiApplication);
+            RaiseExternalEventASAP.RaiseExternalEvent(validationFactory.RevitModelData.UiApplication);
         }
 
         /// <summary>

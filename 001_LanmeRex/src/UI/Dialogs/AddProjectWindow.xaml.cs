@@ -153,7 +153,7 @@ namespace LanmeRex.UI.Dialogs
         private async void PopulateComboBox()
         {
             this.Cursor = Cursors.Wait;
-            var response = await SGRestClient.Instance.GetUserPojectsAsync();
+            var response = await SGRestClient.Instance.GetUserProjectsAsync();
             // Detects a failed connection by comparing RestSharp's error text literally.
             if(response.ResponseStatus == RestSharp.ResponseStatus.TimedOut || response.ErrorMessage == "Unable to connect to the remote server")
             {
@@ -170,17 +170,17 @@ namespace LanmeRex.UI.Dialogs
                 loginDialog.ShowDialog();
                 if (loginDialog.SuccessfulLogin)
                 {
-                    response = await SGRestClient.Instance.GetUserPojectsAsync();
-                    AddProjectsToComobox(response);
+                    response = await SGRestClient.Instance.GetUserProjectsAsync();
+                    AddProjectsToComboBox(response);
                 }
             }
             else if (QuaterexFlatRoofExternalApp.LoggedIn)
             {
-                AddProjectsToComobox(response);
+                AddProjectsToComboBox(response);
             }
             this.Cursor = defaultCursor;
         }
-        private void AddProjectsToComobox(RestSharp.IRestResponse<GetProjectsResponse> response)
+        private void AddProjectsToComboBox(RestSharp.IRestResponse<GetProjectsResponse> response)
         {
             // A failed fetch has no data, and leaves only the create entry.
             projectResponses = response.Data?.result;

@@ -111,13 +111,13 @@ namespace LanmeRex.UI.Dialogs
             w.ShowDialog();
         }
 
-        public static void Show(Window owner, List<Inline> formatedMessages, string caption, MessageBoxImage icon)
+        public static void Show(Window owner, List<Inline> formattedMessages, string caption, MessageBoxImage icon)
         {
             var w = new CustomMessageBox(owner);
             w.ShowInTaskbar = false;
             w.SetImage(icon);
             w.Caption = caption;
-            w.MessageTextBlock.Inlines.AddRange(formatedMessages); //Set MessageText via this way because we need to use the TextBlock which enables the styling options
+            w.MessageTextBlock.Inlines.AddRange(formattedMessages); //Set MessageText via this way because we need to use the TextBlock which enables the styling options
             SetDialogSizes(w);
 
             SetDialogStartPosition(w, owner);
@@ -128,14 +128,14 @@ namespace LanmeRex.UI.Dialogs
         /// Show() does not block, so this returns at once and onCloseDelegate runs later from
         /// OnClosed.
         /// </summary>
-        public static void ShowModal(Window owner, List<Inline> formatedMessages, string caption, MessageBoxImage icon,
+        public static void ShowModal(Window owner, List<Inline> formattedMessages, string caption, MessageBoxImage icon,
             Action<EventArgs> onCloseDelegate)
         {
             var customMessageBox = new CustomMessageBox(owner);
             customMessageBox.ShowInTaskbar = false;
             customMessageBox.SetImage(icon);
             customMessageBox.Caption = caption;
-            customMessageBox.MessageTextBlock.Inlines.AddRange(formatedMessages); //Set MessageText via this way because we need to use the TextBlock which enables the styling options
+            customMessageBox.MessageTextBlock.Inlines.AddRange(formattedMessages); //Set MessageText via this way because we need to use the TextBlock which enables the styling options
             SetDialogSizes(customMessageBox);
 
             SetDialogStartPosition(customMessageBox, owner);

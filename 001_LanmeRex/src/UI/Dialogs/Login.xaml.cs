@@ -68,7 +68,7 @@ namespace LanmeRex.UI.Dialogs
 
         private void lblForgotPassword_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            Process.Start(QuaterexConstants.ForgotPsswordLinkAdress);
+            Process.Start(QuaterexConstants.ForgotPasswordLinkAddress);
         }
 
         /// <summary>

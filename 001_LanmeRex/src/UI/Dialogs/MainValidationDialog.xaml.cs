@@ -420,7 +420,7 @@ namespace LanmeRex.UI.Dialogs
 
                 QuaterexFlatRoofExternalApp.ExternalEvent.Raise();
 
-                RaiseExtenralEventASAP.RaiseExternalEvent(validationFactory.RevitModelData.UiApplication);
+                RaiseExternalEventASAP.RaiseExternalEvent(validationFactory.RevitModelData.UiApplication);
             }
         }
 
@@ -488,7 +488,7 @@ namespace LanmeRex.UI.Dialogs
 
         private void ProfilePageButton_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(QuaterexConstants.ProfilePageLinkAddres);
+            Process.Start(QuaterexConstants.ProfilePageLinkAddress);
         }
 
         private void AddFamiliesButton_Click(object sender, RoutedEventArgs e)

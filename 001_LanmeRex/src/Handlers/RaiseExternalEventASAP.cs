@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace LanmeRex.Handlers
 {
-    internal class RaiseExtenralEventASAP
+    internal class RaiseExternalEventASAP
     {
         [DllImport("user32.dll")]
         private static extern IntPtr GetForegroundWindow();
