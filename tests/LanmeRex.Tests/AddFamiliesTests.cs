@@ -23,7 +23,7 @@ namespace LanmeRex.Tests
             application.OpenAndActivateDocument(document.PathName);
             var handler = new SGLoadFamiliesHandler(template, typeIds, names);
             List<string> reported = null;
-            handler.ExecuteActionAfterPlacingInstances = () => reported = handler.AddedFamiliesAndTypesIds.Select(id => document.GetElement(id).Name).ToList();
+            handler.ExecuteActionAfterLoadingFamilies = () => reported = handler.AddedFamiliesAndTypesIds.Select(id => document.GetElement(id).Name).ToList();
 
             handler.Execute(application);
 

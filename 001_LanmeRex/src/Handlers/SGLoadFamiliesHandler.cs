@@ -12,11 +12,11 @@ namespace LanmeRex.Handlers
     /// </summary>
     internal class SGLoadFamiliesHandler : IExternalEventHandler
     {
-        private readonly UIDocument templDoc;
-        private readonly List<ElementId> typeIds;
+        private readonly UIDocument templateDocument;
+        private readonly List<ElementId> templateRoofIds;
         private readonly List<string> familyNames;
 
-        public Action ExecuteActionAfterPlacingInstances { get; set; }
+        public Action ExecuteActionAfterLoadingFamilies { get; set; }
 
         public List<ElementId> AddedFamiliesAndTypesIds
         {
@@ -33,10 +33,10 @@ namespace LanmeRex.Handlers
         /// The id and name lists are stored as passed and read later in Execute, so changing them
         /// before then changes what is loaded.
         /// </summary>
-        public SGLoadFamiliesHandler(UIDocument tempDoc, List<ElementId> typeIds, List<string> familyNames)
+        public SGLoadFamiliesHandler(UIDocument templateDocument, List<ElementId> templateRoofIds, List<string> familyNames)
         {
-            this.templDoc = tempDoc;
-            this.typeIds = typeIds;
+            this.templateDocument = templateDocument;
+            this.templateRoofIds = templateRoofIds;
             this.familyNames = familyNames;
         }
 
@@ -44,8 +44,8 @@ namespace LanmeRex.Handlers
         {
             // The loader's result is stored before the callback runs, so the callback can read
             // AddedFamiliesAndTypesIds.
-            AddedFamiliesAndTypesIds = InsertFamiliesHelper.LoadFamilies(app, templDoc, typeIds, familyNames);
-            ExecuteActionAfterPlacingInstances?.Invoke();
+            AddedFamiliesAndTypesIds = InsertFamiliesHelper.LoadFamilies(app, templateDocument, templateRoofIds, familyNames);
+            ExecuteActionAfterLoadingFamilies?.Invoke();
         }
 
         public string GetName() => "Roof Designer-SGLoadFamiliesHandler " + RevitClientInfo.RevitVersion;

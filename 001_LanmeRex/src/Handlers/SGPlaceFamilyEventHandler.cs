@@ -8,7 +8,7 @@ using System.Linq;
 namespace LanmeRex.Handlers
 {
     /// <summary>
-    /// Places pin families on RoofFace when Revit runs the external event. The placed pins are
+    /// Places pin families on RoofFaces when Revit runs the external event. The placed pins are
     /// stored in PinElementIds before the callback runs.
     /// </summary>
     internal class SGPlaceFamilyEventHandler : IExternalEventHandler
@@ -24,32 +24,32 @@ namespace LanmeRex.Handlers
             }
         }
 
-        public List<RoofFace> RoofFace
+        public List<RoofFace> RoofFaces
         {
-            get => roofFace;
+            get => roofFaces;
             set
             {
-                roofFace = value;
+                roofFaces = value;
             }
         }
 
         private List<RoofPin> pinElementIds = new List<RoofPin>();
 
-        private List<RoofFace> roofFace = new List<RoofFace>();
+        private List<RoofFace> roofFaces = new List<RoofFace>();
 
         /// <summary>
-        /// This constructor leaves RoofFace as an empty list, so Execute places nothing unless
-        /// RoofFace is assigned later.
+        /// This constructor leaves RoofFaces as an empty list, so Execute places nothing unless
+        /// RoofFaces is assigned later.
         /// </summary>
-        public SGPlaceFamilyEventHandler(RoofBase roof, List<Face> face)
+        public SGPlaceFamilyEventHandler(RoofBase roof, List<Face> faces)
         {
             Roof = roof;
-            FaceList = face;
+            FaceList = faces;
         }
 
-        public SGPlaceFamilyEventHandler(List<RoofFace> roofFace)
+        public SGPlaceFamilyEventHandler(List<RoofFace> roofFaces)
         {
-            this.roofFace = roofFace;
+            this.roofFaces = roofFaces;
         }
 
         public RoofBase Roof { get; }
@@ -59,9 +59,9 @@ namespace LanmeRex.Handlers
         public void Execute(UIApplication app)
         {
             // With no faces, nothing is placed and the callback is not invoked.
-            if (RoofFace.Any())
+            if (RoofFaces.Any())
             {
-                PinElementIds = PlaceFamilyHelper.PlacePinFamilyOnFace(app.ActiveUIDocument.Document, roofFace);
+                PinElementIds = PlaceFamilyHelper.PlacePinFamilyOnFace(app.ActiveUIDocument.Document, roofFaces);
                 ExecuteActionAfterPlacingInstances?.Invoke();
             }
         }

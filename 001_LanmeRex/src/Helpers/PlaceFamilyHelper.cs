@@ -64,10 +64,10 @@ namespace LanmeRex.Helpers
 
                                 foreach (GeometryObject obj in geometry)
                                 {
-                                    Solid soli = obj as Solid;
-                                    if (null != soli)
+                                    Solid solid = obj as Solid;
+                                    if (null != solid)
                                     {
-                                        foreach (Face f in soli.Faces)
+                                        foreach (Face f in solid.Faces)
                                         {
                                             if (f.GetHashCode() == face.GetHashCode())
                                             {
@@ -100,7 +100,7 @@ namespace LanmeRex.Helpers
 
                                 if (result == null)
                                 {
-                                    FamilyInstance disk = null;
+                                    FamilyInstance pin = null;
                                     using (Transaction trans = new Transaction(document, @"SG-Pin"))
                                     {
                                         trans.Start();
@@ -111,10 +111,10 @@ namespace LanmeRex.Helpers
                                             familySymbol.Activate();
                                             document.Regenerate();
                                         }
-                                        disk = document.Create.NewFamilyInstance(newFace.Reference, location, perp, familySymbol);
+                                        pin = document.Create.NewFamilyInstance(newFace.Reference, location, perp, familySymbol);
                                         trans.Commit();
                                     }
-                                    ids.Add(disk.Id);
+                                    ids.Add(pin.Id);
                                 }
                                 else
                                 {
@@ -144,18 +144,18 @@ namespace LanmeRex.Helpers
         internal static Family LoadPinFamily(Document document)
         {
             string familyPath = GetFamilyPath();
-            Family drainageFamily = null;
+            Family pinFamily = null;
             // When the file is absent nothing is loaded and null is returned.
             if (File.Exists(familyPath))
             {
                 using (Transaction transaction = new Transaction(document))
                 {
                     transaction.Start(@"SG-LoadPinFamily");
-                    document.LoadFamily(familyPath, out drainageFamily);
+                    document.LoadFamily(familyPath, out pinFamily);
                     transaction.Commit();
                 }
             }
-            return drainageFamily;
+            return pinFamily;
         }
 
         /// <summary>

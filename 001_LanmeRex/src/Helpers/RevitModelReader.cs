@@ -214,19 +214,17 @@ namespace LanmeRex.Helpers
                 }
 
                 var lambda = GetLambdaOfLayer(revitModelData, varLayer);
-                var recalculatedR = (Units.ConvertFromAPI(QuaterexUnits.Meters, varLayer.Width)) / (Units.ConvertFromAPI(QuaterexUnits.Meters, lambda));
 
-                var FMeasuredThermResistance = GetRoofThermalResistance(roof) - recalculatedR;
                 // This is the resistance still needed from the variable layer. For example, rMin
                 // 5.0 with 0.5 from the fixed layers leaves 4.5.
-                var MeasuredLambda = rMin - sumR;
+                var remainingR = rMin - sumR;
 
                 if (lambda == -1.0)
                     result = double.NegativeInfinity;
                 else if (onlyEPSused)
                     result = double.NegativeInfinity;
                 else
-                    result = MeasuredLambda * Units.ConvertFromAPI(QuaterexUnits.Millimeters, lambda);
+                    result = remainingR * Units.ConvertFromAPI(QuaterexUnits.Millimeters, lambda);
             }
             else
                 result = double.NegativeInfinity;

@@ -30,7 +30,7 @@ namespace LanmeRex.Helpers
         /// Failing roofs from every ValidateRoof call build up here until ValidateRoofs starts a
         /// new run.
         /// </summary>
-        private List<RoofFace> _roofFace = new List<RoofFace>();
+        private List<RoofFace> invalidRoofFaces = new List<RoofFace>();
 
         internal RoofSlopeValidationHelper(RevitModelData revitModelData)
         {
@@ -40,11 +40,11 @@ namespace LanmeRex.Helpers
         public ValidationStatus ValidateRoof(int roofId,
             object payload = null)
         {
-            var roofHelper = new RoofFace();
-            var result = ValidateRoofHelper(roofId, ref roofHelper);
+            var roofFace = new RoofFace();
+            var result = ValidateRoofHelper(roofId, ref roofFace);
 
             if (result == ValidationStatus.Invalid)
-                _roofFace.Add(roofHelper);
+                invalidRoofFaces.Add(roofFace);
 
             return result;
         }
@@ -52,11 +52,11 @@ namespace LanmeRex.Helpers
         public ValidationStatus ValidateRoof(RoofViewModel roofViewModel,
             object payload = null)
         {
-            var roofHelper = new RoofFace();
-            var result = ValidateRoofHelper(roofViewModel.RoofId, ref roofHelper);
+            var roofFace = new RoofFace();
+            var result = ValidateRoofHelper(roofViewModel.RoofId, ref roofFace);
 
             if (result == ValidationStatus.Invalid)
-                _roofFace.Add(roofHelper);
+                invalidRoofFaces.Add(roofFace);
 
             return result;
         }
@@ -66,7 +66,7 @@ namespace LanmeRex.Helpers
         {
             // A new list for each run, so pins are placed only for roofs that fail this pass. The
             // handler below is given this instance.
-            _roofFace = new List<RoofFace>();
+            invalidRoofFaces = new List<RoofFace>();
 
             if (validateOnlyChecked)
             {
@@ -84,7 +84,7 @@ namespace LanmeRex.Helpers
                 }
             }
 
-            var sgPlaceFamilyHandler = new SGPlaceFamilyEventHandler(_roofFace);
+            var sgPlaceFamilyHandler = new SGPlaceFamilyEventHandler(invalidRoofFaces);
 
             // The handler must be assigned and its callback attached before the event is raised.
             QuaterexFlatRoofExternalApp.SGExternalEventHandler.ExecuteAction = sgPlaceFamilyHandler;

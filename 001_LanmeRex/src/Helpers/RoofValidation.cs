@@ -89,17 +89,17 @@ namespace LanmeRex.Helpers
             // DrainAreaValid value.
             if (validateOnlyChecked)
             {
-                foreach (RoofViewModel _roof in roofList)
+                foreach (RoofViewModel roof in roofList)
                 {
-                    if (_roof.Checked)
-                        _roof.DrainAreaValid = ValidateRoof(_roof, payload);
+                    if (roof.Checked)
+                        roof.DrainAreaValid = ValidateRoof(roof, payload);
                 }
             }
             else
             {
-                foreach (RoofViewModel _roof in roofList)
+                foreach (RoofViewModel roof in roofList)
                 {
-                    _roof.DrainAreaValid = ValidateRoof(_roof, payload);
+                    roof.DrainAreaValid = ValidateRoof(roof, payload);
                 }
             }
             // Errors are shown once, after all roofs, so messages from every roof appear together.

@@ -23,7 +23,7 @@ namespace RevitShared.Helpers
         /// </summary>
         internal static void LoadFamiliesAndTypes(IValidationFactory validationFactory)
         {
-            SGLoadFamiliesHandler m_handler;
+            SGLoadFamiliesHandler loadFamiliesHandler;
 
             var document = validationFactory.RevitModelData.UiApplication.ActiveUIDocument.Document;
 
@@ -35,25 +35,25 @@ namespace RevitShared.Helpers
                 return;
             }
 
-            var familiesNames = new List<string>();
+            var roofTypeNames = new List<string>();
             // Only roof element types are checked here, and a type counts as present only when its
             // name matches exactly.
             var allElements = new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_Roofs)
                 .WhereElementIsElementType().ToElements();
             if (!allElements.Any(r => r.Name == QuaterexConstants.MaterialsFamily))
-                familiesNames.Add(QuaterexConstants.MaterialsFamily);
+                roofTypeNames.Add(QuaterexConstants.MaterialsFamily);
             if (!allElements.Any(r => r.Name == QuaterexConstants.WarmRoofSteel))
-                familiesNames.Add(QuaterexConstants.WarmRoofSteel);
+                roofTypeNames.Add(QuaterexConstants.WarmRoofSteel);
             if (!allElements.Any(r => r.Name == QuaterexConstants.WarmRoofConcrete))
-                familiesNames.Add(QuaterexConstants.WarmRoofConcrete);
+                roofTypeNames.Add(QuaterexConstants.WarmRoofConcrete);
 
 
             UIDocument templateDocument = null;
-            var types = new List<ElementId>();
+            var templateRoofIds = new List<ElementId>();
 
             // The template is opened only when at least one roof type is missing. Otherwise
             // templateDocument stays null and the handler copies nothing from it.
-            if (familiesNames.Count != 0)
+            if (roofTypeNames.Count != 0)
             {
                 templateDocument = validationFactory.RevitModelData.UiApplication
                     .OpenAndActivateDocument(GetTemplateProjectPath());
@@ -63,9 +63,9 @@ namespace RevitShared.Helpers
                     new FilteredElementCollector(templateDocument.Document, templateDocument.ActiveView.Id);
                 // These are roof instances, not types. LoadFamilies copies the instances and keeps
                 // the type each one uses.
-                var roofTypes = collector.OfClass(typeof(RoofBase)).ToElements();
-                foreach (var familyName in familiesNames)
-                    types.Add(roofTypes.First(r => r.Name == familyName).Id);
+                var templateRoofs = collector.OfClass(typeof(RoofBase)).ToElements();
+                foreach (var roofTypeName in roofTypeNames)
+                    templateRoofIds.Add(templateRoofs.First(r => r.Name == roofTypeName).Id);
 
                 // Switches back to the saved document so that the checks below and the handler act
                 // on it, not on the template.
@@ -80,8 +80,8 @@ namespace RevitShared.Helpers
                 .OfCategory(BuiltInCategory.OST_GenericModel);
             // Family symbol names are compared case-insensitively, unlike the roof type names
             // above.
-            var familySymbol = drainageSymbols.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.DrainPositionFamilyName, StringComparison.OrdinalIgnoreCase)) as FamilySymbol;
-            if (familySymbol == null)
+            var drainPosition = drainageSymbols.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.DrainPositionFamilyName, StringComparison.OrdinalIgnoreCase)) as FamilySymbol;
+            if (drainPosition == null)
                 missingElements.Add(QuaterexConstants.DrainPositionFamilyName);
             var slopeVolume = drainageSymbols.FirstOrDefault(x => x.Name.Equals(QuaterexConstants.SlopeVolumeFamilyName, StringComparison.OrdinalIgnoreCase)) as FamilySymbol;
             if (slopeVolume == null)
@@ -90,11 +90,11 @@ namespace RevitShared.Helpers
             if (wedgeVolume == null)
                 missingElements.Add(QuaterexConstants.WedgeVolumeFamilyName);
 
-            m_handler = new SGLoadFamiliesHandler(templateDocument, types, missingElements);
-            QuaterexFlatRoofExternalApp.SGExternalEventHandler.ExecuteAction = m_handler;
-            // Runs after the handler has placed instances. It closes the template without saving
+            loadFamiliesHandler = new SGLoadFamiliesHandler(templateDocument, templateRoofIds, missingElements);
+            QuaterexFlatRoofExternalApp.SGExternalEventHandler.ExecuteAction = loadFamiliesHandler;
+            // Runs after the handler has loaded the families. It closes the template without saving
             // and reports what was added.
-            m_handler.ExecuteActionAfterPlacingInstances = () =>
+            loadFamiliesHandler.ExecuteActionAfterLoadingFamilies = () =>
             {
                 //Close template document
                 foreach (Document doc in validationFactory.RevitModelData.UiApplication.Application.Documents)
@@ -110,7 +110,7 @@ namespace RevitShared.Helpers
                 List<string> roofTypesList = new List<string>();
                 StringBuilder message = new StringBuilder();
                 // Every added id that is not a Family is reported as a roof type.
-                foreach (var elementId in m_handler.AddedFamiliesAndTypesIds)
+                foreach (var elementId in loadFamiliesHandler.AddedFamiliesAndTypesIds)
                 {
                     var reloadedElement = validationFactory.RevitModelData.UiApplication.ActiveUIDocument.Document.GetElement(elementId);
                     if (reloadedElement is Family)
@@ -172,8 +172,8 @@ namespace RevitShared.Helpers
             var assemblyPath =
                 System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
-            var templatePath = System.IO.Path.Combine(assemblyPath, fileName);
-            return templatePath;
+            var filePath = System.IO.Path.Combine(assemblyPath, fileName);
+            return filePath;
         }
 
         /// <summary>
@@ -182,11 +182,11 @@ namespace RevitShared.Helpers
         /// </summary>
         internal static ElementId LoadSGFamily(Document document, string fileName)
         {
-            var templatePath = GetFilePath(fileName);
+            var filePath = GetFilePath(fileName);
             Family family = null;
-            if (System.IO.File.Exists(templatePath))
+            if (System.IO.File.Exists(filePath))
             {
-                document.LoadFamily(templatePath, out family);
+                document.LoadFamily(filePath, out family);
             }
 
             return family?.Id ?? ElementId.InvalidElementId;
@@ -197,9 +197,9 @@ namespace RevitShared.Helpers
         /// only the types remain. The returned list holds those type ids followed by the ids of the
         /// loaded families.
         /// </summary>
-        internal static List<ElementId> LoadFamilies(UIApplication uiApp, UIDocument templateDocument, List<ElementId> types, List<string> familyNames)
+        internal static List<ElementId> LoadFamilies(UIApplication uiApp, UIDocument templateDocument, List<ElementId> templateRoofIds, List<string> familyNames)
         {
-            var types2 = new List<ElementId>();
+            var addedFamiliesAndTypesIds = new List<ElementId>();
 
             ICollection<ElementId> copiedIds = new List<ElementId>();
 
@@ -213,14 +213,14 @@ namespace RevitShared.Helpers
                     CopyPasteOptions options = new CopyPasteOptions();
                     // Copying the instances brings their types along with them; a null transform
                     // keeps their positions.
-                    copiedIds = ElementTransformUtils.CopyElements(templateDocument.Document, types, activeDoc.Document,
+                    copiedIds = ElementTransformUtils.CopyElements(templateDocument.Document, templateRoofIds, activeDoc.Document,
                         null, options);
 
 
                     foreach (var id in copiedIds)
                     {
                         var roof = uiApp.ActiveUIDocument.Document.GetElement(id);
-                        types2.Add(roof.GetTypeId());
+                        addedFamiliesAndTypesIds.Add(roof.GetTypeId());
                     }
                     // The instances are deleted in the same transaction, and their types stay in
                     // the document.
@@ -236,13 +236,13 @@ namespace RevitShared.Helpers
                 {
                     var familyId = LoadSGFamily(uiApp.ActiveUIDocument.Document, familyName + ".rfa");
                     if (familyId != ElementId.InvalidElementId)
-                        types2.Add(familyId);
+                        addedFamiliesAndTypesIds.Add(familyId);
                 }
 
                 t.Commit();
             }
 
-            return types2;
+            return addedFamiliesAndTypesIds;
         }
     }
 }

@@ -202,23 +202,23 @@ namespace LanmeRex.UI.Dialogs
                 if (uValue != null && activeValidation == Validation.Uvalue)
                 {
                     ListBox l = sender as ListBox;
-                    object selectedIndexChanged = l.SelectedValue;
+                    object selectedValue = l.SelectedValue;
 
-                    if (selectedIndexChanged != null && uValue.MinHeights != null)
+                    if (selectedValue != null && uValue.MinHeights != null)
                     {
-                        List<int> wholeList = new List<int>();
-                        RoofViewModel tmp = (RoofViewModel)selectedIndexChanged;
+                        List<int> roofIds = new List<int>();
+                        RoofViewModel selectedRoof = (RoofViewModel)selectedValue;
 
-                        foreach (var roofId in uValue.MinHeights)
+                        foreach (var minHeight in uValue.MinHeights)
                         {
-                            wholeList.Add(roofId.ElementID);
+                            roofIds.Add(minHeight.ElementID);
                         }
 
                         // MinHeights entries are matched to roofs by ElementID == RoofId. A roof
                         // with no entry shows "-".
-                        if (wholeList.Contains(tmp.RoofId))
+                        if (roofIds.Contains(selectedRoof.RoofId))
                         {
-                            uValueCheckUC.txtDMin.Text = uValue.MinHeights.Where(n => n.ElementID == tmp.RoofId).First().Dmin;
+                            uValueCheckUC.txtDMin.Text = uValue.MinHeights.Where(n => n.ElementID == selectedRoof.RoofId).First().Dmin;
                         }
                         else
                             uValueCheckUC.txtDMin.Text = "-";
