@@ -29,7 +29,7 @@ new List<RevitCommand>()    {
                         LongDescription = "Application will verify if all slopes are inclined in 2.5%.",
                         ToolTipFile = string.Empty,
                         ImageName = "RoofSlope",
-                        ClassName = typeof(RoofSlopeValorizationCommand).FullName,
+                        ClassName = typeof(RoofSlopeValidationCommand).FullName,
                         HelpUrl = string.Empty
                     }
 

@@ -7,7 +7,7 @@ using LanmeRex.Handlers;
 namespace LanmeRex.Commands
 {
     [Transaction(TransactionMode.Manual)]
-    class RoofSlopeValorizationCommand : ExternalCommandBase
+    class RoofSlopeValidationCommand : ExternalCommandBase
     {
         /// <summary>
         /// The RevitModelData property and the parameter are the same instance, set in Execute.
