@@ -472,8 +472,8 @@ namespace LanmeRex.UI.Dialogs
 
         private void ButtonCancel_Click(object sender, RoutedEventArgs e)
         {
-            // In the shown code, this is the only place settings are saved, so they persist only
-            // when the dialog is closed with this button.
+            // This is the only place settings are saved, so they persist only when the dialog is
+            // closed with this button.
             userSettings.ModelName = RevitModelReader.GetProjectName(validationFactory.RevitModelData);
             userSettings.Pmax = drainageAreaCheckUC.PMaxString ;
             userSettings.Pmin = drainageAreaCheckUC.PMinString ;
