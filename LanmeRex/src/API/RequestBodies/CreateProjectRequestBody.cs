@@ -57,7 +57,7 @@ namespace LanmeRex.API.RequestBodies
         /// </summary>
         private bool HasValue(string s)
         {
-            return !string.IsNullOrWhiteSpace(s) || !string.IsNullOrEmpty(s);
+            return !string.IsNullOrEmpty(s);
         }
 
     }

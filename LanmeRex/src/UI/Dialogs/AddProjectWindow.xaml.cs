@@ -244,7 +244,7 @@ namespace LanmeRex.UI.Dialogs
                 return false;
             }
             // The size is optional: a blank size returns true without the checks below.
-            if (string.IsNullOrEmpty(txtSize.Text) || string.IsNullOrWhiteSpace(txtSize.Text))
+            if (string.IsNullOrWhiteSpace(txtSize.Text))
                 return true;
             // Size parses in the current culture and must be at least 3.
             if(!double.TryParse(txtSize.Text, out double size))
@@ -252,7 +252,7 @@ namespace LanmeRex.UI.Dialogs
                 MessageHelper.ShowInformation("Size must be positive number greater than or equal to three!");
                 return false;
             }
-            if(double.TryParse(txtSize.Text, out double s) && s < 3)
+            if(size < 3)
             {
                 MessageHelper.ShowInformation("Size must be positive number greater than or equal to three!");
                 return false;
