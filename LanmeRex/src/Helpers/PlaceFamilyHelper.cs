@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Autodesk.Revit.DB;
+using RevitShared.Helpers;
 
 namespace LanmeRex.Helpers
 {
@@ -164,9 +164,8 @@ namespace LanmeRex.Helpers
         /// <returns></returns>
         internal static string GetFamilyPath()
         {
-            var assemblyPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // The family file is expected next to the add-in assembly.
-            return Path.Combine(assemblyPath, QuaterexConstants.ErrorPinFamilyName + ".rfa");
+            return InsertFamiliesHelper.GetFilePath(QuaterexConstants.ErrorPinFamilyName + ".rfa");
         }
     }
 }

@@ -160,11 +160,7 @@ namespace RevitShared.Helpers
         /// </summary>
         internal static string GetTemplateProjectPath()
         {
-            var assemblyPath =
-                System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-
-            var templatePath = System.IO.Path.Combine(assemblyPath, QuaterexConstants.TemplateDocument + ".rvt");
-            return templatePath;
+            return GetFilePath(QuaterexConstants.TemplateDocument + ".rvt");
         }
 
         internal static string GetFilePath(string fileName)
