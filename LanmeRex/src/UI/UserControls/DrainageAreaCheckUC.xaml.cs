@@ -25,7 +25,7 @@ namespace LanmeRex.UI.UserControls
         {
             get
             {
-                if (double.TryParse(pmin.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out double value))
+                if (TryParseValue(pmin.Text, out double value))
                     return value.ToString();
                 else
                     return "50";
@@ -39,7 +39,7 @@ namespace LanmeRex.UI.UserControls
         {
             get
             {
-                if (double.TryParse(pmax.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out double value))
+                if (TryParseValue(pmax.Text, out double value))
                     return value.ToString();
                 else
                     return "150";
@@ -58,13 +58,11 @@ namespace LanmeRex.UI.UserControls
 
         private void Pmax_TextChanged(object sender, TextChangedEventArgs e)
         {
-            InputedValuesAreValid = double.TryParse(pmin.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _)
-                && double.TryParse(pmax.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _);
+            InputedValuesAreValid = TryParseValue(pmin.Text, out _) && TryParseValue(pmax.Text, out _);
         }
         private void Pmin_TextChanged(object sender, TextChangedEventArgs e)
         {
-            InputedValuesAreValid = double.TryParse(pmin.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _)
-                && double.TryParse(pmax.Text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out _);
+            InputedValuesAreValid = TryParseValue(pmin.Text, out _) && TryParseValue(pmax.Text, out _);
         }
         /// <summary>
         /// Both boxes must hold numbers; empty text makes double.Parse throw FormatException.
@@ -72,6 +70,13 @@ namespace LanmeRex.UI.UserControls
         public DrainageAreaData GetMinAndMaxPvalue()
         {
             return new DrainageAreaData { PMax = double.Parse(pmax.Text, engCulture), PMin = double.Parse(pmin.Text, engCulture) };
+        }
+        /// <summary>
+        /// Reads a box's text as en-US, with a dot as the decimal separator.
+        /// </summary>
+        private bool TryParseValue(string text, out double value)
+        {
+            return double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, engCulture, out value);
         }
         private void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
         {
