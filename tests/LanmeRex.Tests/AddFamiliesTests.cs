@@ -19,9 +19,9 @@ namespace LanmeRex.Tests
             var names = new List<string> { QuaterexConstants.DrainPositionFamilyName, QuaterexConstants.SlopeVolumeFamilyName, QuaterexConstants.WedgeVolumeFamilyName };
             var template = application.OpenAndActivateDocument(InsertFamiliesHelper.GetTemplateProjectPath());
             var templateRoofs = new FilteredElementCollector(template.Document, template.ActiveView.Id).OfClass(typeof(RoofBase)).ToElements();
-            var typeIds = roofTypeNames.Select(n => templateRoofs.First(r => r.Name == n).Id).ToList();
+            var templateRoofIds = roofTypeNames.Select(n => templateRoofs.First(r => r.Name == n).Id).ToList();
             application.OpenAndActivateDocument(document.PathName);
-            var handler = new SGLoadFamiliesHandler(template, typeIds, names);
+            var handler = new SGLoadFamiliesHandler(template, templateRoofIds, names);
             List<string> reported = null;
             handler.ExecuteActionAfterLoadingFamilies = () => reported = handler.AddedFamiliesAndTypesIds.Select(id => document.GetElement(id).Name).ToList();
 
